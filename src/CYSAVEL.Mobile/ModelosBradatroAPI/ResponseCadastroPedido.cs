@@ -1,0 +1,5 @@
+namespace DalriFen.Modelos.BradatroAPI;
+public class ResponseCadastroPedido
+{
+    public string? IdInterna { get; set; }
+}

@@ -1,0 +1,15 @@
+using System.Text.Json;
+using Microsoft.Maui.Layouts;
+using DalriFen.Modelos.tabelasBanco.Configuracoes;
+using DalriFen.Mvvm.ViewModel;
+using static Microsoft.Maui.ApplicationModel.Permissions;
+
+namespace DalriFen.Controls;
+
+public partial class FlyoutFooter : ContentView
+{
+    public FlyoutFooter()
+    {
+        InitializeComponent();
+    }
+}

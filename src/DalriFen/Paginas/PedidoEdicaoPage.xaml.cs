@@ -1,0 +1,16 @@
+using DalriFen.ViewModels;
+using DalriFen.Localizacao;
+
+namespace DalriFen.Paginas;
+
+public partial class PedidoEdicaoPage : ContentPage
+{
+    private PedidoEdicaoViewModel vm;
+
+    public PedidoEdicaoPage(PedidoEdicaoViewModel vm)
+	{
+		InitializeComponent();
+
+		BindingContext = this.vm = vm;
+	}
+}

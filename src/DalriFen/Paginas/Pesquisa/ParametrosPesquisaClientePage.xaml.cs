@@ -1,0 +1,10 @@
+namespace DalriFen.Paginas.Pesquisa
+{
+    public partial class ParametrosPesquisaClientePage : ContentPage
+    {
+        public ParametrosPesquisaClientePage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using SQLite;
+using System.Text.Json;
+using System.Timers;
+using DalriFen.bancodedados;
+using System.Net.Http;
+
+namespace DalriFen.Modelos.@base
+{
+    public class TabelaDBBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalriFen.Paginas;
+
+public partial class VendedorEdicaoPage : ContentPage
+{
+	public VendedorEdicaoPage()
+	{
+		InitializeComponent();
+	}
+}

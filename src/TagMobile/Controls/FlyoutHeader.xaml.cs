@@ -1,0 +1,10 @@
+namespace DalriFen.Controls
+{
+    public partial class FlyoutHeader : ContentView
+    {
+        public FlyoutHeader()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DalriFen.Modelos.@base.Enums
+{
+    public enum EnumAgruparCliente
+    {
+        NaoAgrupar = 0,
+
+        Cidade = 1,
+
+        Bairro = 2
+    }
+}
