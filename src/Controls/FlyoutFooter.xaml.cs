@@ -1,7 +1,6 @@
 using System.Text.Json;
 using Microsoft.Maui.Layouts;
 using DalriFen.Modelos.tabelasBanco.Configuracoes;
-using DalriFen.Mvvm.ViewModel;
 using static Microsoft.Maui.ApplicationModel.Permissions;
 
 namespace DalriFen.Controls;

@@ -3,7 +3,6 @@ using Microsoft.Maui;
 using System;
 using DalriFen.ViewModels;
 using DalriFen.Modelos;
-using DalriFen.Apoio;
 using DalriFen.Persistencia;
 
 namespace DalriFen.Paginas;

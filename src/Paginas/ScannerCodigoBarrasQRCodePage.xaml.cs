@@ -1,7 +1,5 @@
 using System.Text.Json;
-using DalriFen.DTO.Api;
 using DalriFen.Modelos.Configuracoes;
-using DalriFen.Modelos.GestaoBancoDados;
 using DalriFen.Modelos.Notificacao;
 using Utilitarios;
 using ZXing.Net.Maui;

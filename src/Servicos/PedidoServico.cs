@@ -301,6 +301,15 @@ namespace DalriFen.Servicos
             }
         }
 
+        /// <summary>
+        /// A API não tem leitura de um pedido: procura-o na listagem de pedidos da API.
+        /// </summary>
+        public async Task<Pedido?> LerAPIAsync(int idPedido)
+        {
+            var lista = await ListarAPIAsync();
+            return lista.FirstOrDefault(x => x.Id == idPedido);
+        }
+
         public async Task<bool> RemoverPedidosAsync()
         {
             string idErro = nameof(RemoverPedidosAsync);
@@ -503,7 +512,7 @@ namespace DalriFen.Servicos
             }
             try
             {
-                decimal percentualDesconto = Util.CalculaPorcentagemInversa(valorAlterado, valorOriginal);
+                decimal percentualDesconto = Util.CalculaPorcentagemInversa(valorOriginal, valorAlterado);
 
                 percentualDesconto = percentualDesconto < 0 ? 0 : Util.Arredonda(percentualDesconto, 5);
                 return percentualDesconto;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DalriFen.Extensoes;
 using DalriFen.Modelos;
 using DalriFen.Modelos.@base.Enums;
 using DalriFen.Persistencia;

@@ -11,8 +11,7 @@ using DalriFen.Persistencia.@base;
 using DalriFen.Persistencia.Pesquisas;
 using DalriFen.Servicos;
 using Utilitarios;
-using static DalriFen.Persistencia.Base.Utilitarios;
-using static DalriFen.Persistencia.Cloud.PesquisasCloud;
+using DalriFen.Persistencia.Base.Utilitarios;
 
 namespace DalriFen.Persistencia
 {

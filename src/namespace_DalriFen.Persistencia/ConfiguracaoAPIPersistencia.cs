@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DalriFen.Modelos.Configuracoes;
-using DalriFen.Modelos.Synconizacao;
 using DalriFen.Persistencia.@base;
 
 namespace DalriFen.Persistencia

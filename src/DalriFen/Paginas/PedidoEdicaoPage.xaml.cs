@@ -1,5 +1,4 @@
 using DalriFen.ViewModels;
-using DalriFen.Localizacao;
 
 namespace DalriFen.Paginas;
 

@@ -187,7 +187,7 @@ namespace DalriFen.Servicos
                 }
                 else
                 {
-                    lista = await persistencia.ListarAsync(parametrosPesquisa: null);
+                    lista = await persistencia.ListarAsync(filtros: null);
 
                     if (persistencia.TemErros)
                     {
@@ -237,7 +237,7 @@ namespace DalriFen.Servicos
 
                 if (filtros == null)
                 {
-                    filtros = new ParametrosPesquisaCliente(temPaginacao: false);
+                    filtros = new ParametrosPesquisaCliente(desabilitaPaginacao: true);
                 }
 
                 switch (App.Configuracao.AgruparListaCliente)
@@ -264,7 +264,7 @@ namespace DalriFen.Servicos
                 }
                 else
                 {
-                    lista = await persistencia.ListarResumidoAsync(parametros: filtros);
+                    lista = await persistencia.ListarResumidoAsync(filtros: filtros);
 
                     if (persistencia.TemErros)
                     {

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DalriFen.Exceptions;
 using DalriFen.Modelos;
 using DalriFen.Modelos.Notificacao;
 using DalriFen.ViewModels.@base;

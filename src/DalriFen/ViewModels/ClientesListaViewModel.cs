@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using DalriFen.Paginas;
 using DalriFen.Persistencia.Base.Utilitarios;
 using DalriFen.Persistencia.Pesquisas;
 using DalriFen.ViewModels.@base;

@@ -206,7 +206,7 @@ public partial class ProdutosListaViewModel : VMBradatroBase
         // Cria o objeto de filtros.
         var novaPesquisa = new ParametrosPesquisaProduto(false);
 
-        novaPesquisa.UsarPaginacao(qtdeItens: Configuracoes.Configuracao.ItensListaProdutos);
+        novaPesquisa.UsarPaginacao(itensPorPagina: Configuracoes.Configuracao.ItensListaProdutos);
 
         // Verifica se irá pesquisar por tabela de preço.
         if (ProdutosPorTabelaPreco)

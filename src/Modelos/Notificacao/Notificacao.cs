@@ -112,11 +112,11 @@ namespace DalriFen.Modelos.Notificacao
             return false;
         }
 
-        public bool ValorNegativo(decimal valorAValidar, string nomeCampo, string metodoExecucao)
+        public bool ValorNegativo(decimal valorAValidar, string nomeParametro, string metodoExecucao)
         {
             if (valorAValidar < 0)
             {
-                AdicionaErro(nomeCampo + " não pode ser negativo.", metodoExecucao);
+                AdicionaErro(nomeParametro + " não pode ser negativo.", metodoExecucao);
                 return true;
             }
             return false;
@@ -184,31 +184,31 @@ namespace DalriFen.Modelos.Notificacao
             return false;
         }
 
-        public bool StringInvalida(string valorAValidar, string nomeCampo, string metodoExecucao)
+        public bool StringInvalida(string valorAValidar, string nomeParametro, string metodoExecucao)
         {
             if (String.IsNullOrEmpty(valorAValidar) || String.IsNullOrWhiteSpace(valorAValidar))
             {
-                AdicionaErro(nomeCampo + " não pode ser nulo ou em branco.", metodoExecucao);
+                AdicionaErro(nomeParametro + " não pode ser nulo ou em branco.", metodoExecucao);
                 return true;
             }
             return false;
         }
 
-        public bool ObjetoInvalido(object valorAValidar, string nomeCampo, string metodoExecucao)
+        public bool ObjetoInvalido(object valorAValidar, string nomeParametro, string metodoExecucao)
         {
             if (valorAValidar == null)
             {
-                AdicionaErro(nomeCampo + " com valor inválido (nulo).", metodoExecucao);
+                AdicionaErro(nomeParametro + " com valor inválido (nulo).", metodoExecucao);
                 return true;
             }
             return false;
         }
 
-        public virtual bool ObjetoInvalido<T>(T valorAValidar, string nomeCampo, string metodoExecucao)
+        public virtual bool ObjetoInvalido<T>(T valorAValidar, string nomeParametro, string metodoExecucao)
         {
             if (valorAValidar == null)
             {
-                AdicionaErro(nomeCampo + " com valor inválido (nulo).", metodoExecucao);
+                AdicionaErro(nomeParametro + " com valor inválido (nulo).", metodoExecucao);
                 return true;
             }
             return false;

@@ -1,7 +1,6 @@
 using SQLite;
 using System.Text.Json;
 using System.Timers;
-using DalriFen.bancodedados;
 using System.Net.Http;
 
 namespace DalriFen.Modelos.@base

@@ -5,7 +5,6 @@ using SQLite;
 using System.Text.Json;
 using System;
 using System.Timers;
-using DalriFen.bancodedados;
 using System.Net.Http;
 
 namespace DalriFen.Modelos.tabelasBanco

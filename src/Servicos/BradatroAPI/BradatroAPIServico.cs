@@ -4,6 +4,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.Maui.Networking;
+using DalriFen.Modelos;
 using DalriFen.Persistencia;
 using DalriFen.Servicos.Configuracoes;
 using DalriFen.Modelos.Configuracoes;

@@ -1,4 +1,3 @@
-using DalriFen.Extensions.Objetos;
 using DalriFen.Modelos.Configuracoes;
 using DalriFen.Persistencia;
 using DalriFen.Servicos.@base;

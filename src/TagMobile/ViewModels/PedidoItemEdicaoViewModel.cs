@@ -9,9 +9,7 @@ using DalriFen.CentraisMensagens;
 using DalriFen.Modelos;
 using DalriFen.Persistencia.Base.Utilitarios;
 using DalriFen.Persistencia.Pesquisas;
-using DalriFen.Persistencia.Aplicacao.Pesquisas;
 using DalriFen.Servicos;
-using DalriFen.Servicos.Notificacao;
 using DalriFen.ViewModels.@base;
 
 namespace DalriFen.ViewModels

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.ObjectModel;
 using DalriFen.CentraisMensagens;
 using DalriFen.Modelos;
-using DalriFen.Modelos.PDVServiceDefault;
 using DalriFen.Servicos;
 using DalriFen.Servicos.GerarPDF;
 using DalriFen.ViewModels.@base;

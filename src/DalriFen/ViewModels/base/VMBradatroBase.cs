@@ -7,7 +7,6 @@ using Syncfusion.Pdf.Graphics;
 using System.Windows.Input;
 using DalriFen.Modelos;
 using DalriFen.Modelos.Notificacao;
-using DalriFen.Modelos.Pessoas;
 using DalriFen.Servicos.Configuracoes;
 using Utilitarios;
 

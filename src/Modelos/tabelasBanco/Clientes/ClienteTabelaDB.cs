@@ -1,6 +1,5 @@
 using SQLite;
 using System.ComponentModel.Design;
-using System.Diagnostics.CodeAnalysis;
 using DalriFen.Modelos.@base.Enums;
 using DalriFen.Persistencia.Pesquisas;
 

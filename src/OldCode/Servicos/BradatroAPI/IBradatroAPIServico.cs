@@ -71,26 +71,26 @@ namespace DalriFen.Servicos.BradatroAPI
         /// Lista das categorias dos produtos que estão em uso na API.
         /// </summary>
         /// <returns></returns>
-        Task<(List<Categoria> Categorias, long UltimoLog)> ListarCategoriasProdutosEmUsoAsync();
+        Task<(List<Categoria> lista, long atualizacao)> ListarCategoriasProdutosEmUsoAsync();
         /// <summary>
         /// Lista das categorias dos produtos que estão em uso  na API a partir de um número de log específico.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<Categoria> Categorias, long UltimoLog)> ListarCategoriasProdutosEmUsoAPartirAsync(long numeroLog);
+        Task<(List<Categoria> lista, long atualizacao)> ListarCategoriasProdutosEmUsoAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar todos os clientes disponíveis na API na API a partir de um log específico,
         /// informando o maior log encontrado na pesquisa, pode ser utilizado para a próxima pesquisa, partindo do ultimo resultado.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<Cliente> Clientes, long UltimoLog)> ListarClientesAPartirAsync(long numeroLog);
+        Task<(List<Cliente> lista, long atualizacao)> ListarClientesAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar todos os clientes disponíveis na API, informando o maior log encontrado na pesquisa,
         /// pode ser utilizado para a próxima pesquisa, partindo do ultimo resultado.
         /// </summary>    
         /// <returns></returns>
-        Task<(List<Cliente> Clientes, long UltimoLog)> ListarClientesAsync();
+        Task<(List<Cliente> lista, long atualizacao)> ListarClientesAsync();
         /// <summary>
         /// Listar os códigos de todos os clientes ativos na API.
         /// </summary>
@@ -125,7 +125,7 @@ namespace DalriFen.Servicos.BradatroAPI
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<ProdutoEstoque> Estoques, long UltimoLog)> ListarEstoquesAPartirAsync(long numeroLog);
+        Task<(List<ProdutoEstoque> lista, long atualizacao)> ListarEstoquesAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar lista dos grupos de preços dos produtos que estão em uso na API.
         /// </summary>
@@ -135,32 +135,32 @@ namespace DalriFen.Servicos.BradatroAPI
         /// Lista das marcas dos produtos que estão em uso na API.
         /// </summary>
         /// <returns></returns>
-        Task<(List<Marca> Marcas, long UltimoLog)> ListarMarcasEmUsoAsync();
+        Task<(List<Marca> lista, long atualizacao)> ListarMarcasEmUsoAsync();
         /// <summary>
         /// Lista das marcas dos produtos que estão em uso na API a partir de um número de log específico.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<Marca> Marcas, long UltimoLog)> ListarMarcasEmUsoAPartirAsync(long numeroLog);
+        Task<(List<Marca> lista, long atualizacao)> ListarMarcasEmUsoAPartirAsync(long numeroLog);
         /// <summary>
         /// Lista de pedidos do cliente na API, informando o maior log encontrado na pesquisa,
         /// pode ser utilizado para a próxima pesquisa, partindo do ultimo resultado.
         /// </summary>   
         /// <returns></returns>
-        Task<(List<Pedido> Pedidos, long UltimoLog)> ListarPedidosAsync();
+        Task<(List<Pedido> lista, long atualizacao)> ListarPedidosAsync();
         /// <summary>
         /// Listar todos os produtos disponíveis na API a partir de um log específico,
         /// informando o maior log encontrado na pesquisa, pode ser utilizado para a próxima pesquisa,
         /// partindo do ultimo resultado.
         /// </summary>
         /// <param name="numeroLog"></param>
-        Task<(List<Produto> Produtos, long UltimoLog)> ListarProdutosAPartirAsync(long numeroLog);
+        Task<(List<Produto> lista, long atualizacao)> ListarProdutosAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar todos os produtos disponíveis na API, informando o maior log encontrado na pesquisa,
         /// pode ser utilizado para a próxima pesquisa, partindo do ultimo resultado.
         /// </summary>
         /// <returns></returns>
-        Task<(List<Produto> Produtos, long UltimoLog)> ListarProdutosAsync();
+        Task<(List<Produto> lista, long atualizacao)> ListarProdutosAsync();
         /// <summary>
         /// Listar os códigos de todos os produtos ativos na API.
         /// </summary>
@@ -175,35 +175,35 @@ namespace DalriFen.Servicos.BradatroAPI
         /// Lista das regras de crédito na API.
         /// </summary>
         /// <returns></returns>
-        Task<(List<RegraCredito> RegrasCredito, long UltimoLog)> ListarRegrasCreditoAsync();
+        Task<(List<RegraCredito> lista, long atualizacao)> ListarRegrasCreditoAsync();
         /// <summary>
         /// Lista das regras de crédito na API a partir de um número de log específico.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<RegraCredito> RegrasCredito, long UltimoLog)> ListarRegrasCreditoAPartirAsync(long numeroLog);
+        Task<(List<RegraCredito> lista, long atualizacao)> ListarRegrasCreditoAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar as categorias de crédito da API.
         /// </summary>
         /// <returns></returns>
-        Task<(List<CategoriaCredito> CategoriasCredito, long UltimoLog)> ListarCategoriasCreditoAsync();
+        Task<(List<CategoriaCredito> lista, long atualizacao)> ListarCategoriasCreditoAsync();
         /// <summary>
         /// Lista de categorias de crédito da API a partir de um número de log específico.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<CategoriaCredito> CategoriasCredito, long UltimoLog)> ListarCategoriasCreditoAPartirAsync(long numeroLog);
+        Task<(List<CategoriaCredito> lista, long atualizacao)> ListarCategoriasCreditoAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar as condições de pagamento da API.
         /// </summary>
         /// <returns></returns>
-        Task<(List<CondicaoPagamento> CondicoesPagamento, long UltimoLog)> ListarCondicoesPagamentoAsync();
+        Task<(List<CondicaoPagamento> lista, long atualizacao)> ListarCondicoesPagamentoAsync();
         /// <summary>
         /// Listar as condições de pagamento da API a partir de um número de log específico.
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<CondicaoPagamento> CondicoesPagamento, long UltimoLog)> ListarCondicoesPagamentoAPartirAsync(long numeroLog);
+        Task<(List<CondicaoPagamento> lista, long atualizacao)> ListarCondicoesPagamentoAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar todas os codigos de rotas de todos os clientes.
         /// </summary>
@@ -216,20 +216,20 @@ namespace DalriFen.Servicos.BradatroAPI
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<TabelaPrecoProduto> TabelasPrecos, long UltimoLog)> ListarTabelasPrecosAPartirAsync(long numeroLog);
+        Task<(List<TabelaPrecoProduto> lista, long atualizacao)> ListarTabelasPrecosAPartirAsync(long numeroLog);
         /// <summary>
         /// Listar preços de produtos nas tabelas de preços disponíveis na API, informando o maior log encontrado na pesquisa,
         /// pode ser utilizado para a próxima pesquisa, partindo do ultimo resultado.
         /// </summary>
         /// <returns></returns>
-        Task<(List<TabelaPrecoProduto> TabelasPrecos, long UltimoLog)> ListarTabelasPrecosAsync();
+        Task<(List<TabelaPrecoProduto> lista, long atualizacao)> ListarTabelasPrecosAsync();
         /// <summary>
         /// Lista todos os endereços de imagens dos produtos disponíveis na API,
         /// informando o maior log encontrado na pesquisa, pode ser utilizado para a próxima pesquisa,
         /// partindo do ultimo resultado.
         /// </summary>
         /// <returns></returns>
-        Task<(List<ImagemAPI> Imagens, long UltimoLog)> ListarImagensAsync();
+        Task<(List<ImagemAPI> lista, long atualizacao)> ListarImagensAsync();
         /// <summary>
         /// Lista todos os endereços de imagens do produto disponíveis na API,
         /// informando o maior log encontrado na pesquisa, pode ser utilizado para a próxima pesquisa,
@@ -245,7 +245,7 @@ namespace DalriFen.Servicos.BradatroAPI
         /// </summary>
         /// <param name="numeroLog"></param>
         /// <returns></returns>
-        Task<(List<ImagemAPI> Imagens, long UltimoLog)> ListarImagensAPartirAsync(long numeroLog);
+        Task<(List<ImagemAPI> lista, long atualizacao)> ListarImagensAPartirAsync(long numeroLog);
         /// <summary>
         /// Testa se a API está no ar com CORS configurado para este APP.
         /// </summary>

@@ -22,7 +22,7 @@ namespace DalriFen.Servicos.Arquivos
             try
             {
 
-                string caminhoArmazenamentoPublico = Environment.GetFolderPath(SpecialFolder.MyPictures);
+                string caminhoArmazenamentoPublico = System.Environment.GetFolderPath(SpecialFolder.MyPictures);
 
                 if (Android.OS.Environment.IsExternalStorageEmulated)
                 {
@@ -30,7 +30,7 @@ namespace DalriFen.Servicos.Arquivos
                 }
                 else
                 {
-                    caminhoArmazenamentoPublico = Environment.GetFolderPath(SpecialFolder.MyPictures);
+                    caminhoArmazenamentoPublico = System.Environment.GetFolderPath(SpecialFolder.MyPictures);
                 }
 
                 return caminhoArmazenamentoPublico;
@@ -162,9 +162,9 @@ namespace DalriFen.Servicos.Arquivos
 
                 new Java.IO.File(caminhoArmazenamentoPublico).Mkdirs();
 
-                string extensao = Utilitarios.Util.StringVaziaNulaEmBranco(imagem.Nome) == false && Utilitarios.Util.ListaExtensoesImagensAceitas().Any(x => imagem.Nome.Contains(x)) ? "" : ".jpg";
+                string extensao = global::Utilitarios.Util.StringVaziaNulaEmBranco(imagem.Nome) == false && global::Utilitarios.Util.ListaExtensoesImagensAceitas().Any(x => imagem.Nome.Contains(x)) ? "" : ".jpg";
 
-                string nomeArquivo = Utilitarios.Util.GeraSlug(imagem.CodigoProduto, 45) + "-" + Utilitarios.Util.GeraSlug(imagem.Nome, 45) + extensao;
+                string nomeArquivo = global::Utilitarios.Util.GeraSlug(imagem.CodigoProduto, 45) + "-" + global::Utilitarios.Util.GeraSlug(imagem.Nome, 45) + extensao;
 
                 string caminhoCompletoArquivo = Path.Combine(caminhoArmazenamentoPublico, nomeArquivo);
 

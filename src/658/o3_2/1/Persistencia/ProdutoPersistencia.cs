@@ -30,7 +30,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            ParametrosPesquisaProduto filtro = new(reset: true);
+            ParametrosPesquisaProduto filtro = new(desabilitaPaginacao: true);
             filtro.Codigo.AdicionaValor(codigoProduto, EnumSQLClausulaOperador.Equals);
             Produto? result = await LerAsync(filtros: filtro);
 
@@ -199,7 +199,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
             await Db.RunInTransactionAsync(tran =>
             {
-                ProdutoTabelaDB itemTranDB = item;
+                ProdutoTabelaDB itemTranDB = (ProdutoTabelaDB)item;
                 alteracoes += tran.InsertOrReplace(itemTranDB);
 
                 if (item.Imagens != null && item.Imagens.Count > 0)
@@ -345,7 +345,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
                 if (caminhoArquivo.StringVaziaNulaEmBranco() == false)
                 {
-                    ImagemTabelaDB imagemDB = imagem;
+                    ImagemTabelaDB imagemDB = (ImagemTabelaDB)imagem;
 
                     imagemDB.Caminho = caminhoArquivo.Replace("\\", "\\\\").Replace("/", "//");
 
@@ -502,7 +502,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 {
                     try
                     {
-                        CategoriaTabelaDB catDb = listaCategorias[i];
+                        CategoriaTabelaDB catDb = (CategoriaTabelaDB)listaCategorias[i];
 
                         categoriasAlteradas += tran.InsertOrReplace(catDb);
                     }
@@ -588,7 +588,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 {
                     try
                     {
-                        MarcaTabelaDB catDb = listaMarcas[i];
+                        MarcaTabelaDB catDb = (MarcaTabelaDB)listaMarcas[i];
 
                         categoriasAlteradas += tran.InsertOrReplace(catDb);
                     }
@@ -673,7 +673,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 {
                     try
                     {
-                        TabelaPrecoProdutoTabelaDB precoDb = listaTabelasPrecos[i];
+                        TabelaPrecoProdutoTabelaDB precoDb = (TabelaPrecoProdutoTabelaDB)listaTabelasPrecos[i];
 
                         alteracoes += tran.InsertOrReplace(precoDb);
                     }

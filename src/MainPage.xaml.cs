@@ -1,0 +1,9 @@
+namespace DalriFen;
+
+public partial class MainPage : ContentPage
+{
+    public MainPage()
+    {
+        InitializeComponent();
+    }
+}
