@@ -166,6 +166,7 @@ public class DBConfiguraBancos : Notificacao, IDBConfiguraBancos {
                 tran.InsertOrReplace(registros);
             });
             await GravarNovaVersaoBancoDadosAsync();
+            await App.ConfiguracaoServico.GravarAplicativoConfiguradoAsync();
             return true;
         } catch (Exception ex) {
             AdicionaErro(ex, idErro);

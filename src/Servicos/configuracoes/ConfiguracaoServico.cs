@@ -271,11 +271,8 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
             var registros = await persistencia.LerRegistrosSincronizacoesAsync();
             AdicionaNotificacoes(persistencia.Notificacoes);
 
-            if (registros == null)
-                return new RegistrosSincronizacoes();
-
-            App.RegistrosSincronizacoes = RegistrosSincronizacoes = registros;
-            return registros;
+            App.RegistrosSincronizacoes = RegistrosSincronizacoes = registros ?? new RegistrosSincronizacoes();
+            return RegistrosSincronizacoes;
         }
         catch (Exception e)
         {
@@ -719,7 +716,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
             Empresa = empresa ?? new Empresa();
 
-            App.Empresa = empresa ?? new Empresa();
+            App.Empresa = Empresa;
 
             return Empresa;
         }
@@ -796,7 +793,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
             Vendedor = vendedor ?? new();
 
-            App.Vendedor = vendedor;
+            App.Vendedor = Vendedor;
 
             return Vendedor;
         }
@@ -875,7 +872,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
             }
 
             ConfiguracaoAPI = configApi ?? new ConfiguracaoAPI();
-            App.ConfiguracaoAPI = configApi;
+            App.ConfiguracaoAPI = ConfiguracaoAPI;
             return configApi;
         }
         catch (Exception e)

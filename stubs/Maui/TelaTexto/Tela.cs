@@ -188,6 +188,8 @@ public sealed class Tela
                 break;
             case "tela":
                 break;
+            case null:
+                return false;
             default:
                 Escreve("comandos: menu, vai <rota|n>, volta, toque <nome|n>, digite <nome|n> <texto>, escolha <nome|n> <i>, leia <texto>, tela, sair");
                 return false;
@@ -391,7 +393,8 @@ public sealed class Tela
             case "Entry":
             case "Editor":
             case "SearchBar":
-                return $"{el.Name.LocalName}{rotulo} «{V("Placeholder")}»: {V("Text")}";
+                var valor = Valor(el, xaml, contexto, "IsPassword") is "True" ? new string('*', V("Text").Length) : V("Text");
+                return $"{el.Name.LocalName}{rotulo} «{V("Placeholder")}»: {valor}";
             case "Picker":
                 return $"Picker{rotulo} «{V("Title")}»: {TextoItem(el, xaml, Valor(el, xaml, contexto, "SelectedItem"))}";
             case "DatePicker":

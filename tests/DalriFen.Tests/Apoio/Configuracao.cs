@@ -1,0 +1,2 @@
+// Os testes usam o estado estático do app (App.*): rodam um de cada vez.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -1,0 +1,60 @@
+using DalriFen.Tests.Apoio;
+
+namespace DalriFen.Tests;
+
+/// <summary>Início do app (B1, B2) e as páginas do menu.</summary>
+public class AppTestes
+{
+    [Fact]
+    public void PrimeiroInicioCriaOBancoEAbreAPaginaDaAPI()
+    {
+        string pasta;
+        using (var app = new AppEmTeste())
+        {
+            pasta = app.Pasta;
+            Assert.Contains("=== Inicio [MainPage] ===", app.Inicio);
+            Assert.Contains("Banco de dados atualizado com sucesso!", app.Inicio);
+
+            var tela = app.Envia("");
+            Assert.Contains("=== API (Conectividade) [ConfiguracaoAPIEdicaoPage] ===", tela);
+            Assert.Equal(4, tela.Split('\n').Count(l => l.Contains("Entry Cm")));
+            Assert.Contains("[Gravar]", tela);
+            Assert.Contains("[Ler QR Code]", tela);
+        }
+
+        using (var segundo = new AppEmTeste(pasta))
+        {
+            Assert.DoesNotContain("Banco de dados atualizado", segundo.Inicio);
+            Assert.Contains("[ConfiguracaoAPIEdicaoPage]", segundo.Inicio);
+            Assert.Equal("18", Consulta(segundo.BancoDados, "select Versao from Configuracoes"));
+            Assert.Equal("1", Consulta(segundo.BancoDados, "select count(*) from RegistrosSincronizacoes"));
+            Assert.Equal("22", Consulta(segundo.BancoDados, "select count(*) from sqlite_master where type = 'table' and name <> 'sqlite_sequence'"));
+        }
+    }
+
+    [Fact]
+    public void CadaPaginaDoMenuAbreSemErro()
+    {
+        using var app = new AppEmTeste();
+        app.Comando("");
+        var menu = app.Comando("menu");
+        var itens = menu.Split('\n').Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\s*\d+\. ")).ToList();
+        Assert.Equal(15, itens.Count);
+
+        for (var i = 1; i < itens.Count; i++)
+        {
+            var tela = app.Comando($"vai {i}");
+            Assert.Contains("=== ", tela);
+            Assert.DoesNotContain("exceção", tela);
+            Assert.DoesNotContain("erro:", tela);
+        }
+        Assert.Contains("abrir: https://ajuda.example", app.Comando($"vai {itens.Count}"));
+        Assert.Contains("[ConfiguracaoAPIEdicaoPage]", app.Comando("vai ConfiguracaoAPIEdicaoPage"));
+    }
+
+    internal static string Consulta(string banco, string sql)
+    {
+        using var conexao = new SQLite.SQLiteConnection(banco);
+        return conexao.ExecuteScalar<string>(sql);
+    }
+}
