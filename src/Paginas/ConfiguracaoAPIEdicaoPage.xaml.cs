@@ -43,6 +43,7 @@ public partial class ConfiguracaoAPIEdicaoPage : ContentPage
                 return;
             }
 
+            App.BradatroAPIServico.Inicializa();
             if (!await App.BradatroAPIServico.IniciaTestesAsync())
             {
                 await Util.ExibeErroAsync(App.BradatroAPIServico.ExibeErros(false, false), "Erro");

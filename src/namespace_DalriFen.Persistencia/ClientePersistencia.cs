@@ -328,7 +328,7 @@ where ClienteCodigo <> ?
 
             try
             {
-                return await Db.InsertOrReplaceAsync(endereco, typeof(EnderecoTabelaDB)) > 0;
+                return await Db.InsertOrReplaceAsync((EnderecoTabelaDB)endereco) > 0;
             }
             catch (Exception ex)
             {

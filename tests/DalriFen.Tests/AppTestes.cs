@@ -26,9 +26,9 @@ public class AppTestes
         {
             Assert.DoesNotContain("Banco de dados atualizado", segundo.Inicio);
             Assert.Contains("[ConfiguracaoAPIEdicaoPage]", segundo.Inicio);
-            Assert.Equal("18", Consulta(segundo.BancoDados, "select Versao from Configuracoes"));
-            Assert.Equal("1", Consulta(segundo.BancoDados, "select count(*) from RegistrosSincronizacoes"));
-            Assert.Equal("22", Consulta(segundo.BancoDados, "select count(*) from sqlite_master where type = 'table' and name <> 'sqlite_sequence'"));
+            Assert.Equal("18", segundo.Consulta("select Versao from Configuracoes"));
+            Assert.Equal("1", segundo.Consulta("select count(*) from RegistrosSincronizacoes"));
+            Assert.Equal("22", segundo.Consulta("select count(*) from sqlite_master where type = 'table' and name <> 'sqlite_sequence'"));
         }
     }
 
@@ -50,11 +50,5 @@ public class AppTestes
         }
         Assert.Contains("abrir: https://ajuda.example", app.Comando($"vai {itens.Count}"));
         Assert.Contains("[ConfiguracaoAPIEdicaoPage]", app.Comando("vai ConfiguracaoAPIEdicaoPage"));
-    }
-
-    internal static string Consulta(string banco, string sql)
-    {
-        using var conexao = new SQLite.SQLiteConnection(banco);
-        return conexao.ExecuteScalar<string>(sql);
     }
 }

@@ -263,7 +263,7 @@ namespace DalriFen.Persistencia
 
             try
             {
-                return await Db.InsertOrReplaceAsync(item, typeof(RegistrosSincronizacoesTabelaDB)) > 0;
+                return await Db.InsertOrReplaceAsync((RegistrosSincronizacoesTabelaDB)item) > 0;
             }
             catch (Exception ex)
             {

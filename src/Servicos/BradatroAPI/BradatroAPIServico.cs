@@ -38,6 +38,7 @@ namespace DalriFen.Servicos.BradatroAPI
         public void Inicializa()
         {
             _dbConfig = App.ConfiguracaoServico;
+            configuracoesTemErros = false;
         }
 
         public bool TestaConexaoInternet()

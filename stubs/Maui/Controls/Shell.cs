@@ -145,6 +145,7 @@ public class Shell : Page
         if (anterior == pagina)
             return;
         anterior?.Desaparece();
+        Tela.Escreve($"-> {RotaAtual}");
         pagina.Aparece();
         pagina.DisparaLoaded();
         foreach (var objeto in pagina.Xaml?.Objetos.Values ?? Enumerable.Empty<object>())

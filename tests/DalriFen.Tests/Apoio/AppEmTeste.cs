@@ -60,6 +60,25 @@ public sealed class AppEmTeste : IDisposable
         return tudo;
     }
 
+    /// <summary>Responde o alerta do banco novo, digita o endereço, a URL, o usuário e a senha do ERP e toca "Gravar".</summary>
+    public string ConfiguraApi(ErpEmTeste erp, string senha = null)
+    {
+        if (Inicio.EndsWith("? "))
+            Comando("");
+        Comando($"digite CmEnderecoBase {erp.Endereco}");
+        Comando($"digite CmUrlAPI {erp.Dados.UrlAPI}");
+        Comando($"digite CmUsuarioLogin {erp.Dados.Usuario}");
+        Comando($"digite CmSenhaLogin {senha ?? erp.Dados.Senha}");
+        return Comando("toque CmGravar");
+    }
+
+    /// <summary>Primeiro valor de uma consulta ao dalrifen.db3 do app.</summary>
+    public string Consulta(string sql)
+    {
+        using var conexao = new SQLite.SQLiteConnection(BancoDados);
+        return conexao.ExecuteScalar<string>(sql);
+    }
+
     private string Novo()
     {
         var texto = saida.ToString();
