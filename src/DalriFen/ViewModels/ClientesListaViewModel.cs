@@ -60,9 +60,9 @@ namespace DalriFen.ViewModels
                
                 ListaClientes = new ObservableCollection<Modelos.ClienteResumido>(clientes);
 
-                if (App.ClienteServico.TemErros)
+                if (servico.TemErros)
                 {
-                    await ExibeErroAsync("Erro ao carregar lista de Clientes", App.ClienteServico.ExibeErros(false, false));
+                    await ExibeErroAsync(servico.ExibeErros(false, false), "Erro ao carregar lista de Clientes");
                         ListaClientes = new ObservableCollection<Modelos.ClienteResumido>();
                 }
                 Ocupado = false;

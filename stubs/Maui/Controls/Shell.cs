@@ -62,10 +62,11 @@ public class Shell : Page
         Mostra(anterior, parametros);
     }
 
-    /// <summary>Procura um ShellContent pela rota, pelo título ou pelo nome do tipo da página.</summary>
+    /// <summary>Procura um ShellContent pela rota, pelo título ou pelo nome do tipo da página (ou o primeiro de um Tab).</summary>
     internal XElement ProcuraConteudo(string nome) => ItensMenu.FirstOrDefault(x => x.Name.LocalName == "ShellContent" &&
         (x.Attribute("Route")?.Value == nome || x.Attribute("Title")?.Value == nome ||
-         x.Attribute("ContentTemplate")?.Value.Split(':', ' ', '}').Contains(nome) == true));
+         x.Attribute("ContentTemplate")?.Value.Split(':', ' ', '}').Contains(nome) == true ||
+         x.Parent.Attribute("Route")?.Value == nome));
 
     private void Navega(string rota, IDictionary<string, object> parametros)
     {

@@ -170,15 +170,15 @@ public sealed class Tela
                 shell.GoToAsync("..");
                 break;
             case "toque":
-                Toca(ProcuraAlvo(argumento));
+                Toca(ProcuraAlvo(argumento, "Button"));
                 break;
             case "digite":
                 var digite = argumento.Split(' ', 2);
-                Digita(ProcuraAlvo(digite[0]), digite.Length > 1 ? digite[1] : "");
+                Digita(ProcuraAlvo(digite[0], "Entry", "Editor", "SearchBar"), digite.Length > 1 ? digite[1] : "");
                 break;
             case "escolha":
                 var escolha = argumento.Split(' ');
-                Escolhe(ProcuraAlvo(string.Join(' ', escolha[..^1])), int.Parse(escolha[^1]));
+                Escolhe(ProcuraAlvo(string.Join(' ', escolha[..^1]), "Picker", "CollectionView", "SfListView"), int.Parse(escolha[^1]));
                 break;
             case "leia":
                 var leitor = PaginaAtual()?.Xaml?.Objetos.Values.OfType<CameraBarcodeReaderView>().FirstOrDefault();
@@ -224,12 +224,15 @@ public sealed class Tela
             shell.GoToAsync(nome);
     }
 
-    private Alvo ProcuraAlvo(string nome)
+    private Alvo ProcuraAlvo(string nome, params string[] tipos)
     {
+        var candidatos = alvos.Where(a => tipos.Contains(a.Elemento.Name.LocalName)).ToList();
         var alvo = int.TryParse(nome, out var n) && n >= 1 && n <= alvos.Count ? alvos[n - 1]
-            : alvos.FirstOrDefault(a => a.Elemento.Attribute(XName.Get("Name", LeitorXaml.NsX))?.Value == nome)
-              ?? alvos.FirstOrDefault(a => Ligacao.Texto(Valor(a, "Text")) == nome);
-        return alvo ?? throw new ArgumentException($"elemento não encontrado: {nome}");
+            : candidatos.FirstOrDefault(a => a.Elemento.Attribute(XName.Get("Name", LeitorXaml.NsX))?.Value == nome)
+              ?? candidatos.FirstOrDefault(a => Ligacao.Texto(Valor(a, "Text")) == nome);
+        if (alvo == null || !tipos.Contains(alvo.Elemento.Name.LocalName))
+            throw new ArgumentException($"{string.Join("/", tipos)} não encontrado: {nome}");
+        return alvo;
     }
 
     private void Toca(Alvo alvo)

@@ -72,6 +72,14 @@ public sealed class AppEmTeste : IDisposable
         return Comando("toque CmGravar");
     }
 
+    /// <summary>App novo, com a API configurada para o ERP e os dados sincronizados.</summary>
+    public static AppEmTeste Sincronizado(ErpEmTeste erp, Dictionary<string, string> ambiente = null)
+    {
+        var app = new AppEmTeste(ambiente: ambiente);
+        app.ConfiguraApi(erp);
+        return app;
+    }
+
     /// <summary>Primeiro valor de uma consulta ao dalrifen.db3 do app.</summary>
     public string Consulta(string sql)
     {
