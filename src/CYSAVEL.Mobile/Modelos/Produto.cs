@@ -75,7 +75,8 @@ public class Produto
             Profundidade = v.Profundidade,
             Peso = v.Peso,
             Volume = v.Volume,
-            PesoBruto = v.PesoBruto
+            PesoBruto = v.PesoBruto,
+            Estoque = v.Estoque
         };
     }
 }

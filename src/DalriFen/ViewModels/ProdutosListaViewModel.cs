@@ -117,6 +117,23 @@ public partial class ProdutosListaViewModel : VMBradatroBase
         CarregaListaAsync();
     }
 
+    /// <summary>
+    /// A tabela de preço chega pela navegação depois do construtor: a lista passa a usá-la.
+    /// </summary>
+    partial void OnTabelaPrecoChanged(string value)
+    {
+        if (value != "*")
+            RecarregaListaAsync();
+    }
+
+    private async Task RecarregaListaAsync()
+    {
+        while (Ocupado)
+            await Task.Delay(50);
+
+        await CarregaListaAsync();
+    }
+
     #endregion constutores
 
     #region Métodos de Interação com interface
@@ -147,8 +164,8 @@ public partial class ProdutosListaViewModel : VMBradatroBase
 
             if (this.servico.TemErros || ListaProdutos == null)
             {
-                await ExibeErroAsync("Erro ao listar produtos.",
-                    this.servico.ExibeErros());
+                await ExibeErroAsync(this.servico.ExibeErros(),
+                    "Erro ao listar produtos.");
             }
 
             if (listaConsulta.Count == 0)

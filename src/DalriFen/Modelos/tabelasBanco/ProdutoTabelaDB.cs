@@ -286,6 +286,10 @@ public class ProdutoTabelaDB : TabelaDBBase
                 "inner join " +  tabelaMarcas +
                " on " + tabelaMarcas + "." + nameof(Codigo) + 
                 " = " + TabelaNome() + "." + nameof(MarcaCodigo) + System.Environment.NewLine +
+               "left join " +  tabelaImagens +
+               " on " + tabelaImagens + "." + nameof(ImagemTabelaDB.CodigoProduto) + 
+                " = " + TabelaNome() + "." + nameof(Codigo) +
+                " and " + tabelaImagens + "." + nameof(ImagemTabelaDB.FlagPrincipal) + " = true" + System.Environment.NewLine +
                 filtros.GerarWhereOrdenacaPaginacao(true);
     }
 
@@ -323,6 +327,7 @@ public class ProdutoTabelaDB : TabelaDBBase
             Peso = v.Peso, 
             Volume = v.Volume, 
             PesoBruto = v.PesoBruto,
+            Estoque = v.Estoque,
         };
     }
 

@@ -61,7 +61,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var result = await ListarAsync(filtros);
+            var result = filtros.TabelaPreco.Valores.Count > 0 ? await ListarProdutosTabelaPrecosAsync(filtros) : await ListarAsync(filtros);
 
             if (result == null || result.Count == 0 || result[0].Codigo.StringVaziaNulaEmBranco())
             {
