@@ -93,7 +93,7 @@ namespace DalriFen.ViewModels
 
                 if (servicoProduto.TemErros)
                 {
-                    await ExibeErroAsync("Erro leitura", servicoProduto.ExibeErros(false, false));
+                    await ExibeErroAsync(servicoProduto.ExibeErros(false, false), "Erro leitura");
                     ItemPedido = null;
                     return;
                 }
@@ -140,7 +140,7 @@ namespace DalriFen.ViewModels
             if (ObjetoInvalido(item)) return;
             try
             {
-                PrecoAlterado = item.VrUnit;
+                PrecoAlterado = item.DescontoPerc > 0 ? item.VrUnitTabela : item.VrUnit;
                 QuantidadePedida = item.QPedida;
                 DescontoTotal = item.Desconto;
                 ValorTotalItem = item.Valor;

@@ -229,7 +229,7 @@ public sealed class Tela
         var candidatos = alvos.Where(a => tipos.Contains(a.Elemento.Name.LocalName)).ToList();
         var alvo = int.TryParse(nome, out var n) && n >= 1 && n <= alvos.Count ? alvos[n - 1]
             : candidatos.FirstOrDefault(a => a.Elemento.Attribute(XName.Get("Name", LeitorXaml.NsX))?.Value == nome)
-              ?? candidatos.FirstOrDefault(a => Ligacao.Texto(Valor(a, "Text")) == nome);
+              ?? candidatos.FirstOrDefault(a => Ligacao.Texto(Valor(a, "Text")) == nome || Ligacao.Texto(Valor(a, "Title")) == nome);
         if (alvo == null || !tipos.Contains(alvo.Elemento.Name.LocalName))
             throw new ArgumentException($"{string.Join("/", tipos)} não encontrado: {nome}");
         return alvo;
@@ -376,7 +376,10 @@ public sealed class Tela
             else
                 Escreve($"     {texto}");
             if (itens != null)
+            {
                 ImprimeItens(el, xaml, contexto, itens);
+                ImprimeArvore(el, xaml, contexto, numera);
+            }
         }
     }
 
@@ -399,7 +402,11 @@ public sealed class Tela
                 var valor = Valor(el, xaml, contexto, "IsPassword") is "True" ? new string('*', V("Text").Length) : V("Text");
                 return $"{el.Name.LocalName}{rotulo} «{V("Placeholder")}»: {valor}";
             case "Picker":
-                return $"Picker{rotulo} «{V("Title")}»: {TextoItem(el, xaml, Valor(el, xaml, contexto, "SelectedItem"))}";
+                var opcoes = Itens(el, xaml, contexto);
+                var escolhido = Valor(el, xaml, contexto, "SelectedItem");
+                if (!opcoes.Contains(escolhido) && Valor(el, xaml, contexto, "SelectedIndex") is int indice && indice >= 0 && indice < opcoes.Count)
+                    escolhido = opcoes[indice];
+                return $"Picker{rotulo} «{V("Title")}»: {TextoItem(el, xaml, escolhido)}";
             case "DatePicker":
                 return $"data: {V("Date")}";
             case "CheckBox":

@@ -218,10 +218,14 @@ public class PedidoTabelaDB : TabelaDBBase
         string tabela = TabelaNome();
         string tabelaClientes = ClienteTabelaDB.TabelaNome();
 
-        return "select " + System.Environment.NewLine +
+        return "select distinct " + System.Environment.NewLine +
                "    " + CamposListagem() + System.Environment.NewLine +
                "from" + System.Environment.NewLine +
                "    " + tabela + System.Environment.NewLine +
+               "left join " + tabelaClientes +
+               " on " + tabelaClientes + "." + nameof(ClienteTabelaDB.CPFCNPJ) + " = " + tabela + "." + nameof(DestinatarioCNPJCPF) + System.Environment.NewLine +
+               "left join (select PedidoID, Codigo, Nome from " + PedidoItemTabelaDB.TabelaNome() + ") as " + ProdutoTabelaDB.TabelaNome() +
+               " on " + ProdutoTabelaDB.TabelaNome() + ".PedidoID = " + tabela + "." + nameof(Id) + System.Environment.NewLine +
                 filtros.GerarWhereOrdenacaPaginacao(true);
     }
 

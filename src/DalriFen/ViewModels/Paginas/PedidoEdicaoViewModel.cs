@@ -127,7 +127,7 @@ namespace DalriFen.ViewModels
             PermiteDefinirVendedorNoPedido = App.ConfiguracaoServico.Configuracao.PermiteDefinirVendedorNoPedidoBool;
             if (PermiteDefinirVendedorNoPedido)
             {
-                Vendedores = App.ConfiguracaoServico.Configuracao.ListaVendedoresAdicionais;
+                Vendedores = (App.ConfiguracaoServico.Configuracao.ListaVendedoresAdicionais ?? new()).ToList();
                 Vendedores.Insert(0, new VendedorAdicional() { Codigo = "", Nome = "Escolha um vendedor" });
             }
         }
@@ -253,6 +253,7 @@ namespace DalriFen.ViewModels
                 ItensPedido = new ObservableCollection<PedidoItem>(PedidoEditando.Itens);
 
                 // Atualiza totais
+                PedidoEditando.RecalculaTotais();
                 AtualizaTotais();
                 carregado = true;
             }
@@ -442,9 +443,10 @@ namespace DalriFen.ViewModels
             // Caso não exista o endereço o indice 1 vai refletir o único item que é o endereço de retirada. 
             if (enderecosCliente.Count > 0)
             {
-                EnderecoEntregaSelecionado = EnderecosEntrega[1];
-                IndiceEnderecoEntregaSelecionado = 1;
-                await AdicionaEntregaPedidoAsync(EnderecosEntrega[1]);
+                int indiceEnderecoCliente = EnderecosEntrega.Count - enderecosCliente.Count;
+                EnderecoEntregaSelecionado = EnderecosEntrega[indiceEnderecoCliente];
+                IndiceEnderecoEntregaSelecionado = indiceEnderecoCliente;
+                await AdicionaEntregaPedidoAsync(EnderecosEntrega[indiceEnderecoCliente]);
             }
         }
 
@@ -581,7 +583,7 @@ namespace DalriFen.ViewModels
                     temp.PesoBrutoTotal += item.PesoBrutoTotal;
                     temp.Volumes += item.Volumes;
 
-                    decimal totalItemTemp = Util.Trunca(temp.VrUnit * temp.QPedida);
+                    decimal totalItemTemp = Util.Trunca((temp.DescontoPerc > 0 ? temp.VrUnitTabela : temp.VrUnit) * temp.QPedida);
                     decimal descontoCalculado = Util.CalculaDescontoRemovendoZeros(totalItemTemp, temp.DescontoPerc);
                     temp.Valor = totalItemTemp - descontoCalculado;
                     temp.Desconto = descontoCalculado;
@@ -1027,6 +1029,8 @@ namespace DalriFen.ViewModels
         {
             ValorTotal = 0;
             DescontoTotal = 0;
+            DescontoMercadorias = 0;
+            DescontoValorTotal = 0;
             ItensTotal = 0;
             PesoTotal = 0;
         }
@@ -1135,7 +1139,7 @@ namespace DalriFen.ViewModels
         [RelayCommand]
         private async Task EvOpcoesBotaoPedido()
         {
-            string acao = await ExibeMenuOpcoes("OPÇÕES", "Cancelar", OpcoesMenuPedido());
+            string acao = await ExibeMenuOpcoes("OPÇÕES", "Fechar", OpcoesMenuPedido());
             switch (acao)
             {
                 case "Duplicar":
