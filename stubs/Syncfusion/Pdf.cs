@@ -175,7 +175,7 @@ namespace Syncfusion.Pdf.Graphics
             _ => XParagraphAlignment.Left
         };
 
-        internal XStringFormat Formato(bool pontoDeAncora) => new()
+        internal XStringFormat Formato => new()
         {
             Alignment = Alignment switch
             {
@@ -183,7 +183,7 @@ namespace Syncfusion.Pdf.Graphics
                 PdfTextAlignment.Right => XStringAlignment.Far,
                 _ => XStringAlignment.Near
             },
-            LineAlignment = pontoDeAncora ? XLineAlignment.Near : LineAlignment switch
+            LineAlignment = LineAlignment switch
             {
                 PdfVerticalAlignment.Middle => XLineAlignment.Center,
                 PdfVerticalAlignment.Bottom => XLineAlignment.Far,
@@ -284,9 +284,9 @@ namespace Syncfusion.Pdf.Graphics
         public void DrawRectangle(PdfBrush brush, RectangleF rectangle) =>
             Grafico.DrawRectangle(brush.Pincel, Retangulo(rectangle));
 
-        /// <summary>Texto a partir do ponto (à esquerda, centrado ou à direita dele, conforme o formato).</summary>
+        /// <summary>Texto ancorado no ponto (à esquerda, centrado ou à direita dele e acima, no meio ou abaixo, conforme o formato).</summary>
         public void DrawString(string s, PdfFont font, PdfBrush brush, PointF point, PdfStringFormat format) =>
-            Grafico.DrawString(s ?? "", Fonte(font), brush.Pincel, new XPoint(point.X, point.Y), (format ?? new PdfStringFormat()).Formato(true));
+            Grafico.DrawString(s ?? "", Fonte(font), brush.Pincel, new XPoint(point.X, point.Y), (format ?? new PdfStringFormat()).Formato);
 
         /// <summary>Texto dentro do retângulo, quebrando as linhas quando não cabe numa só.</summary>
         public void DrawString(string s, PdfFont font, PdfBrush brush, RectangleF layoutRectangle, PdfStringFormat format)
@@ -294,7 +294,7 @@ namespace Syncfusion.Pdf.Graphics
             format ??= new PdfStringFormat();
             var retangulo = Retangulo(layoutRectangle);
             if (font.MeasureString(s).Width <= layoutRectangle.Width)
-                Grafico.DrawString(s ?? "", Fonte(font), brush.Pincel, retangulo, format.Formato(false));
+                Grafico.DrawString(s ?? "", Fonte(font), brush.Pincel, retangulo, format.Formato);
             else
                 new XTextFormatter(Grafico) { Alignment = format.Paragrafo }.DrawString(s ?? "", Fonte(font), brush.Pincel, retangulo, XStringFormats.TopLeft);
         }

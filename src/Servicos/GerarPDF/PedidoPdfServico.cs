@@ -62,7 +62,7 @@ namespace DalriFen.Servicos.GerarPDF
 
         #region Publicos
 
-        public async void GeraPDF(Pedido pedido)
+        public async Task GeraPDF(Pedido pedido)
         {
             string idErro = "GeraPDF";
             try
@@ -122,7 +122,7 @@ namespace DalriFen.Servicos.GerarPDF
             float yAux = y;
             InsereTexto(Pedido.Destinatario.Nome + " (" + Pedido.Destinatario.NomeReduzido + ")");
             InsereTexto($"{Pedido.Destinatario.Enderecos.Where(x => x.Tipo == EnumTipoEnderecoContato.PRINCIPAL.ToString()).FirstOrDefault()}");
-            InsereTexto($"Tel.: " + Util.FormataNumeroTelefone(Pedido.Destinatario.Contatos[0].TelefoneFixo) + ")");
+            InsereTexto($"Tel.: " + Util.FormataNumeroTelefone(Pedido.Destinatario.Contatos.FirstOrDefault()?.TelefoneFixo) + ")");
 
             //insere uma linha para separar emitente de destinatario, tem que ter um canvas de pelo menos 70 de altura para não por a caixa
             float posAux = paginaLargura - largura + margem / 2;
@@ -132,7 +132,7 @@ namespace DalriFen.Servicos.GerarPDF
             posX = paginaLargura - margem;
 
             InsereTexto($"{Empresa.Nome}", null, null, FormatacaoADireita, posX);
-            InsereTexto($"{Util.FormataNumeroTelefone(Empresa.Contatos[0].TelefoneCelular)} - {Empresa.Contatos[0].Email}", null, null, FormatacaoADireita, posX);
+            InsereTexto($"{Util.FormataNumeroTelefone(Empresa.Contatos.FirstOrDefault()?.TelefoneCelular)} - {Empresa.Contatos.FirstOrDefault()?.Email}", null, null, FormatacaoADireita, posX);
             InsereTexto($"VEND.: {Vendedor.Codigo}: {Vendedor.NomeReduzido} - {Util.FormataNumeroTelefone(Vendedor.Telefone)}", null, null, FormatacaoADireita, posX);
 
             DesenhaLinhaSeparadoraHorizontalTotal();

@@ -914,7 +914,7 @@ namespace DalriFen.ViewModels
             {
                 Ocupado = true;
                 PedidoPdfServico servicoPdf = new();
-                servicoPdf.GeraPDF(PedidoEditando);
+                await servicoPdf.GeraPDF(PedidoEditando);
                 if (servicoPdf.TemErros)
                 {
                     await ExibeErroAsync($"Erro desconhecido ao gerar PDF.{Environment.NewLine}{servicoPdf.ExibeErros()}");
