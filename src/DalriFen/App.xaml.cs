@@ -56,7 +56,7 @@ public partial class App : Application
         BradatroAPIServico = bradatroAPIServico;
         SincronizacaoServico = sincronizacaoServico;
 
-        MainPage = new AppShell();
+        MainPage = DeviceInfo.Platform == DevicePlatform.WinUI ? new AppShellWindows() : new AppShell();
     }
 
     protected override async void OnStart()

@@ -324,7 +324,8 @@ public sealed class Tela
         var titulo = pagina.Xaml.Raiz.Attribute("Title") is XAttribute t
             ? Ligacao.Texto(pagina.Xaml.Avalia(t.Value, contexto, pagina.Xaml.Raiz))
             : pagina.Title;
-        Escreve($"=== {titulo} [{shell?.RotaAtual ?? pagina.GetType().Name}] ===");
+        var rota = shell?.RotaAtual ?? pagina.GetType().Name;
+        Escreve($"=== {titulo} [{rota}{(rota == pagina.GetType().Name ? "" : " → " + pagina.GetType().Name)}] ===");
         ImprimeArvore(pagina.Xaml.Raiz, pagina.Xaml, contexto, true);
     }
 
