@@ -100,6 +100,8 @@ public partial class ProdutosListaViewModel : VMBradatroBase
 
     private readonly IProdutoServico servico;
 
+    private bool recarregarLista;
+
     #endregion campos
 
     #region Métodos Construtores
@@ -118,20 +120,27 @@ public partial class ProdutosListaViewModel : VMBradatroBase
     }
 
     /// <summary>
-    /// A tabela de preço chega pela navegação depois do construtor: a lista passa a usá-la.
+    /// A tabela de preço chega pela navegação depois do construtor: a lista passa a usá-la
+    /// (assim que terminar a carga em andamento).
     /// </summary>
     partial void OnTabelaPrecoChanged(string value)
     {
-        if (value != "*")
-            RecarregaListaAsync();
+        if (value == "*")
+            return;
+
+        if (Ocupado)
+            recarregarLista = true;
+        else
+            CarregaListaAsync();
     }
 
-    private async Task RecarregaListaAsync()
+    partial void OnOcupadoChanged(bool value)
     {
-        while (Ocupado)
-            await Task.Delay(50);
+        if (value || !recarregarLista)
+            return;
 
-        await CarregaListaAsync();
+        recarregarLista = false;
+        CarregaListaAsync();
     }
 
     #endregion constutores

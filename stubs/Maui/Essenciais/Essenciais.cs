@@ -58,14 +58,14 @@ namespace Microsoft.Maui.Dispatching
         bool Dispatch(Action action);
     }
 
-    /// <summary>Manda a ação para a thread de UI da tela (o SynchronizationContext corrente).</summary>
+    /// <summary>Manda a ação para a thread de UI da tela.</summary>
     public class Dispatcher : IDispatcher
     {
         internal static Dispatcher Principal { get; } = new();
 
         public bool Dispatch(Action action)
         {
-            if (SynchronizationContext.Current is SynchronizationContext contexto)
+            if ((Tela.ContextoAtual ?? SynchronizationContext.Current) is SynchronizationContext contexto)
                 contexto.Post(_ => action(), null);
             else
                 action();

@@ -36,6 +36,9 @@ public sealed class Tela
 
     private sealed record Grupo(object Key, int Count, IList Items);
 
+    /// <summary>Thread de UI da tela que está rodando.</summary>
+    internal static SynchronizationContext ContextoAtual => atual?.contexto;
+
     /// <summary>Escreve uma linha na tela (ou no console quando nenhuma tela está rodando).</summary>
     public static void Escreve(string texto)
     {

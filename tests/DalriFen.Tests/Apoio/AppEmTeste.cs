@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Reflection;
 using CommunityToolkit.Mvvm.Messaging;
 using TelaTexto;
@@ -27,6 +28,8 @@ public sealed class AppEmTeste : IDisposable
         // Estado estático de um app anterior no mesmo processo (no telefone o processo só tem um App).
         WeakReferenceMessenger.Default.Reset();
 
+        // Números e datas da tela sem depender do idioma da máquina.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         thread = new Thread(() => new Tela(entrada, TextWriter.Synchronized(saida)).Roda(MauiProgram.CreateMauiApp()));
         thread.Start();
         entrada.AguardaLeitura();
