@@ -17,9 +17,18 @@ public sealed class AppEmTeste : IDisposable
     private readonly Thread thread;
     private int lido;
 
+    private static readonly List<string> pastasCriadas = new();
+
+    static AppEmTeste()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => pastasCriadas.ForEach(p => Directory.Delete(p, true));
+    }
+
     public AppEmTeste(string pasta = null, Dictionary<string, string> ambiente = null)
     {
-        Pasta = pasta ?? Directory.CreateTempSubdirectory("dalrifen-").FullName;
+        if (pasta == null)
+            pastasCriadas.Add(pasta = Directory.CreateTempSubdirectory("dalrifen-").FullName);
+        Pasta = pasta;
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Pasta);
         Environment.SetEnvironmentVariable("ANDROID_ARMAZENAMENTO", Path.Combine(Pasta, "android"));
         foreach (var variavel in new[] { "MAUI_PLATAFORMA", "MAUI_LOCALIZACAO", "MAUI_REDE" })
