@@ -99,7 +99,7 @@ public sealed class Tela
         finally
         {
             SynchronizationContext.SetSynchronizationContext(anterior);
-            atual = null;
+            Interlocked.CompareExchange(ref atual, null, this);
         }
     }
 
