@@ -62,10 +62,8 @@ namespace Android.Content
 
         public Intent(string action)
         {
-            Action = action;
         }
 
-        internal string Action { get; }
         internal Net.Uri Data { get; private set; }
 
         public Intent SetData(Net.Uri data)

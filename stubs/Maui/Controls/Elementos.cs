@@ -177,22 +177,17 @@ public class Command : ICommand
 {
     private readonly Action<object> execute;
 
-    public Command(Action execute) : this(_ => execute())
-    {
-    }
-
     public Command(Action<object> execute)
     {
         this.execute = execute;
     }
 
-    public event EventHandler CanExecuteChanged;
+    /// <summary>O comando sempre pode executar: não há mudança a avisar.</summary>
+    public event EventHandler CanExecuteChanged { add { } remove { } }
 
     public bool CanExecute(object parameter) => true;
 
     public void Execute(object parameter) => execute(parameter);
-
-    public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 }
 
 public sealed class Command<T> : Command

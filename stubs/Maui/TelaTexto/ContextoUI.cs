@@ -9,31 +9,9 @@ internal sealed class ContextoUI : SynchronizationContext
     private readonly BlockingCollection<(SendOrPostCallback Acao, object Estado)> fila = new();
     private int pendentes;
 
-    internal Thread Thread { get; set; }
-
     internal int Pendentes => Volatile.Read(ref pendentes);
 
     public override void Post(SendOrPostCallback d, object state) => fila.Add((d, state));
-
-    public override void Send(SendOrPostCallback d, object state)
-    {
-        if (Thread.CurrentThread == Thread)
-        {
-            d(state);
-            return;
-        }
-        using var feito = new ManualResetEventSlim();
-        Exception erro = null;
-        Post(_ =>
-        {
-            try { d(state); }
-            catch (Exception e) { erro = e; }
-            finally { feito.Set(); }
-        }, null);
-        feito.Wait();
-        if (erro != null)
-            throw erro;
-    }
 
     public override void OperationStarted() => Interlocked.Increment(ref pendentes);
 

@@ -65,7 +65,6 @@ public sealed class Tela
     public void Roda(MauiApp mauiApp)
     {
         atual = this;
-        contexto.Thread = Thread.CurrentThread;
         var anterior = SynchronizationContext.Current;
         SynchronizationContext.SetSynchronizationContext(contexto);
         try
