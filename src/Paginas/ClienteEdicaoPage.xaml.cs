@@ -78,7 +78,7 @@ public partial class ClienteEdicaoPage : ContentPage {
             var location = await geoServico.GetCurrentLocationAsync();
             string posicaoCentral = "";
             if (location != null) {
-                posicaoCentral = $"@{location.Latitude},{location.Longitude}";
+                posicaoCentral = FormattableString.Invariant($"@{location.Latitude},{location.Longitude}");
             }
             string endereco = $"{EnderecoSelecionado!.Logradouro}, {EnderecoSelecionado.Numero} - {EnderecoSelecionado.Bairro}, " +
                 $"{EnderecoSelecionado.Cidade} - {EnderecoSelecionado.Estado}, {EnderecoSelecionado.CEP}";

@@ -77,6 +77,8 @@ namespace DalriFen.Servicos
                     return false;
                 }
 
+                pedido.Enviado = "S";
+                pedido.NumeroInterno = numeroInterno;
                 return await GravarComoEnviadoAsync(pedido.Id, numeroInterno);
             }
             catch (Exception ex)
@@ -187,7 +189,10 @@ namespace DalriFen.Servicos
                 pedido.AdicionaEntrega(endereco);
                 pedido.AdicionaCondicaoPagamento(cp);
                 pedido.AdicionaEmissor(LerEmpresa());
-                pedido.AdicionaVendedor(LerVendedor());
+                if (!App.Configuracao.PermiteDefinirVendedorNoPedidoBool)
+                {
+                    pedido.AdicionaVendedor(LerVendedor());
+                }
                 pedido.AdicionaStatus(pedido.StatusCodigo);
                 return pedido;
             }

@@ -44,7 +44,7 @@ public static class Util
     {
         var semAcentos = new string((texto ?? "").Normalize(NormalizationForm.FormD)
             .Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray());
-        var slug = Regex.Replace(semAcentos.ToLowerInvariant(), "[^a-z0-9]+", "-").Trim('-');
+        var slug = Regex.Replace(semAcentos.ToLowerInvariant(), "[^a-z0-9.]+", "-").Trim('-');
         return slug.Length > tamanhoMaximo ? slug[..tamanhoMaximo].TrimEnd('-') : slug;
     }
 

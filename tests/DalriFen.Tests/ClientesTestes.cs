@@ -1,3 +1,4 @@
+using System.Globalization;
 using DalriFen.Tests.Apoio;
 
 namespace DalriFen.Tests;
@@ -65,6 +66,7 @@ public class ClientesTestes
         using var app = AppEmTeste.Sincronizado(erp, new() { ["MAUI_LOCALIZACAO"] = "-29.17,-51.18" });
         app.Comando("vai Lista Clientes");
         app.Comando("escolha CmListaClientes 1");
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("pt-BR");
 
         var mapa = app.Comando("toque CmAbrirMapa");
         Assert.Contains("abrir: https://www.google.com.br/maps/dir/Avenida+J%C3%BAlio+de+Castilhos%2c+850+-+Centro%2c+Caxias+do+Sul+-+RS%2c+95010-000/@-29.17,-51.18", mapa);

@@ -24,6 +24,7 @@ public class CompartilharPdfTestes
         Assert.Contains("Casa das Tintas Ltda", texto);
         Assert.Contains("Tinta acrílica branca 18L", texto);
         Assert.Contains("579.80", texto);
+        Assert.DoesNotContain("Tel.: )", texto);
         Assert.Contains("Documento gerado sem licença válida da Syncfusion", texto);
     }
 

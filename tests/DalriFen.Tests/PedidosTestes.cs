@@ -14,6 +14,11 @@ public class PedidosTestes
         app.Comando("vai Novo Pedido");
         TelaPedido.EscolheCliente(app, 0);
         TelaPedido.AdicionaItem(app, 0, "3", "10");
+        app.Comando("toque CmEscolherItens");
+        app.Comando("escolha CmListaProdutos 0");
+        app.Comando("digite QuantPed 1");
+        Assert.Contains("(10% desc.) ou ignorar essa inclusão?", app.Comando("toque CmInserirAlterar"));
+        app.Comando("volta");
         var itens = TelaPedido.AdicionaItem(app, 3, "2");
         Assert.Contains("0) P001 | Martelo de unha 27mm | 3 | UN | 41.31 | 13.77 | 123.93", itens);
         Assert.Contains("1) P004 | Tinta acrílica branca 18L | 2 | LT | 289.9 | 0.0 | 579.8", itens);
@@ -33,6 +38,7 @@ public class PedidosTestes
             "select Valor || '|' || DescontoValorTotal || '|' || DescontosProdutos || '|' || PagamentoCodigo || '|' || VendedorCodigo || '|' || " +
             "EnderecoEntregaCodigo || '|' || PedidoObservacoes || '|' || Enviado || '|' || NumeroInterno from Pedidos"));
         Assert.Equal("2", app.Consulta("select count(*) from PedidosItens"));
+        Assert.Equal("2", app.Consulta("select cast(julianday(DataPrevEntrega) - julianday(Data) as int) from Pedidos"));
         var enviado = Assert.Single(erp.Dados.Lista("pedidos").Itens);
         Assert.Equal(668.55m, (decimal)enviado["valor"]);
         Assert.Equal(2, enviado["itens"].AsArray().Count);
@@ -106,14 +112,17 @@ public class PedidosTestes
     {
         using var erp = new ErpEmTeste();
         using var app = AppEmTeste.Sincronizado(erp);
-        TelaPedido.CriaEGrava(app, 0, 3, "2");
+        TelaPedido.CriaEGrava(app, 0, 3, "2", vendedor: 2, endereco: 2);
 
         var pedido = TelaPedido.Abre(app);
         Assert.Contains("1 - Aberto", pedido);
         Assert.Contains("Mercado Bom Preço Ltda", pedido);
         Assert.Contains("0) P004 | Tinta acrílica branca 18L | 2 | LT | 289.9 | 0 | 579.8", pedido);
         Assert.Contains("«Condição de pagamento»: 003 - 30/60/90 dias", pedido);
-        Assert.Contains("«Endereço de entrega»: Rua Sinimbu, 1200", pedido);
+        Assert.Contains("«Endereço de entrega»: Rua Tronca, 77", pedido);
+        Assert.Contains("«Vendedor»: Pedro Representante", pedido);
+        app.Comando("toque CmGravar");
+        Assert.Equal("V03|EC102", app.Consulta("select VendedorCodigo || '|' || EnderecoEntregaCodigo from Pedidos"));
     }
 
     [Fact]
@@ -123,11 +132,13 @@ public class PedidosTestes
         using var app = AppEmTeste.Sincronizado(erp);
         TelaPedido.CriaEGrava(app, 0, 0);
         TelaPedido.Abre(app);
+        TelaPedido.Opcao(app, "2");
 
         Assert.Contains("DUPLI. (1)", TelaPedido.Opcao(app, "1"));
         app.Comando("escolha Vendedor 2");
         Assert.Contains("Pedido gravado e enviado com sucesso!", app.Comando("toque CmGravar"));
-        Assert.Equal("1:V02,2:V03", app.Consulta("select group_concat(Id || ':' || VendedorCodigo) from Pedidos"));
+        Assert.Equal("1:V02:C,2:V03:A", app.Consulta("select group_concat(Id || ':' || VendedorCodigo || ':' || StatusCodigo) from Pedidos"));
+        Assert.Equal("1", app.Consulta("select (select Data from Pedidos where Id = 2) > (select Data from Pedidos where Id = 1)"));
         Assert.Equal(2, erp.Dados.Lista("pedidos").Itens.Count);
     }
 
@@ -141,7 +152,10 @@ public class PedidosTestes
 
         TelaPedido.Opcao(app, "0");
         Assert.Equal("A", app.Consulta("select StatusCodigo from Pedidos"));
-        Assert.Contains("Pedido cancelado com sucesso!", TelaPedido.Opcao(app, "2"));
+        var cancelado = TelaPedido.Opcao(app, "2");
+        Assert.Contains("Pedido cancelado com sucesso!", cancelado);
+        Assert.Contains("1 - Cancelado", cancelado);
+        app.Comando("toque CmGravar");
         Assert.Equal("C", app.Consulta("select StatusCodigo from Pedidos"));
         Assert.Contains("| C | [x]", app.Comando("vai Lista Pedidos"));
     }
@@ -176,6 +190,7 @@ public class PedidosTestes
 
         TelaPedido.Abre(app);
         Assert.Contains("Pedido enviado com sucesso.", TelaPedido.Opcao(app, "4"));
+        Assert.Contains("O pedido atual já foi enviado.", TelaPedido.Opcao(app, "3"));
         Assert.Equal("S|1001", app.Consulta("select Enviado || '|' || NumeroInterno from Pedidos"));
         Assert.Equal("22333444000192", (string)Assert.Single(erp.Dados.Lista("pedidos").Itens)["destinatarioCNPJCPF"]);
     }

@@ -73,6 +73,7 @@ public class ProdutosTestes
         Assert.Contains("Estoque: 25 UN", produto);
         var imagem = Regex.Match(produto, @"\[imagem: (.+)\]").Groups[1].Value;
         Assert.True(File.Exists(imagem), imagem);
+        Assert.EndsWith("p001-martelo.png", imagem);
     }
 
     [Fact]

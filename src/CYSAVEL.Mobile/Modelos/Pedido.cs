@@ -571,7 +571,6 @@ public class Pedido : Modelos.Notificacao.Notificacao
     public bool ValidaDataEntrega(DateTime dataEntrega)
     {
         dataEntrega = DateTime.MinValue == dataEntrega ? DateTime.Now : dataEntrega;
-        DataPrevEntrega = dataEntrega;
         return true;
     }
 

@@ -122,7 +122,7 @@ namespace DalriFen.Servicos.GerarPDF
             float yAux = y;
             InsereTexto(Pedido.Destinatario.Nome + " (" + Pedido.Destinatario.NomeReduzido + ")");
             InsereTexto($"{Pedido.Destinatario.Enderecos.Where(x => x.Tipo == EnumTipoEnderecoContato.PRINCIPAL.ToString()).FirstOrDefault()}");
-            InsereTexto($"Tel.: " + Util.FormataNumeroTelefone(Pedido.Destinatario.Contatos.FirstOrDefault()?.TelefoneFixo) + ")");
+            InsereTexto($"Tel.: " + Util.FormataNumeroTelefone(Pedido.Destinatario.Contatos.FirstOrDefault()?.TelefoneFixo));
 
             //insere uma linha para separar emitente de destinatario, tem que ter um canvas de pelo menos 70 de altura para não por a caixa
             float posAux = paginaLargura - largura + margem / 2;

@@ -21,14 +21,16 @@ internal static class TelaPedido
         return app.Comando("volta");
     }
 
-    /// <summary>Pedido novo de um item, com vendedor e condição de pagamento, gravado com "Gravar".</summary>
-    public static string CriaEGrava(AppEmTeste app, int cliente, int produto, string quantidade = "1")
+    /// <summary>Pedido novo de um item, com vendedor, condição de pagamento e endereço de entrega, gravado com "Gravar".</summary>
+    public static string CriaEGrava(AppEmTeste app, int cliente, int produto, string quantidade = "1", int vendedor = 1, int? endereco = null)
     {
         app.Comando("vai Novo Pedido");
         EscolheCliente(app, cliente);
         AdicionaItem(app, produto, quantidade);
-        app.Comando("escolha Vendedor 1");
+        app.Comando($"escolha Vendedor {vendedor}");
         app.Comando("escolha Condição de pagamento 1");
+        if (endereco != null)
+            app.Comando($"escolha Endereço de entrega {endereco}");
         return app.Comando("toque CmGravar");
     }
 

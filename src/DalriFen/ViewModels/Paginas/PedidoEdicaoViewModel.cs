@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.ObjectModel;
 using DalriFen.CentraisMensagens;
 using DalriFen.Modelos;
+using DalriFen.Modelos.@base.Enums;
 using DalriFen.Servicos;
 using DalriFen.Servicos.GerarPDF;
 using DalriFen.ViewModels.@base;
@@ -225,6 +226,7 @@ namespace DalriFen.ViewModels
 
                 PedidoEditando = pedidoCarregado;
                 NumeroPedido = $"{pedidoCarregado.Id} - {pedidoCarregado.Status.Nome}";
+                string enderecoEntregaCodigo = pedidoCarregado.EnderecoEntregaCodigo;
 
                 // Define o cliente (e o que vem na sequencia de forma assincrona)
                 await ConfiguraPedidoBaseClienteAsync(pedidoCarregado.Destinatario, pedidoCarregado.Valor);
@@ -242,9 +244,22 @@ namespace DalriFen.ViewModels
                 // Seleciona o endereço de entrega
                 for (int i = 0; i < EnderecosEntrega.Count; i++)
                 {
-                    if (EnderecosEntrega[i].Codigo == pedidoCarregado.EnderecoEntregaCodigo)
+                    if (EnderecosEntrega[i].Codigo == enderecoEntregaCodigo)
                     {
+                        EnderecoEntregaSelecionado = EnderecosEntrega[i];
                         IndiceEnderecoEntregaSelecionado = i;
+                        break;
+                    }
+                }
+
+                // Seleciona o vendedor
+                for (int i = 0; i < Vendedores.Count; i++)
+                {
+                    if (Vendedores[i].Codigo == pedidoCarregado.VendedorCodigo)
+                    {
+                        VendedorSelecionado = Vendedores[i];
+                        IndiceVendedorSelecionado = i;
+                        PedidoEditando.AdicionaVendedor(Vendedores[i]);
                         break;
                     }
                 }
@@ -558,7 +573,7 @@ namespace DalriFen.ViewModels
                     string alerta = PedidoEditando.Itens[indexItemJaInserido].VrUnit != item.VrUnit ?
                         $" usando o preço unitario (atual) de R$ {item.VrUnit} " : "";
                     string descontoJaAplicado = PedidoEditando.Itens[indexItemJaInserido].Desconto > 0 ?
-                        $" ({PedidoEditando.Itens[indexItemJaInserido].Desconto}% desc.)" : "";
+                        $" ({PedidoEditando.Itens[indexItemJaInserido].DescontoPerc}% desc.)" : "";
 
                     if (!await ExibeConfirmacaoAsync(
                             $"{PedidoEditando.Itens[indexItemJaInserido].Nome} já está na lista.{Environment.NewLine}" +
@@ -823,6 +838,8 @@ namespace DalriFen.ViewModels
                     return;
                 }
 
+                PedidoEditando.AdicionaStatus(EnumStatusPedido.C.ToString());
+                NumeroPedido = $"{PedidoEditando.Id} - {PedidoEditando.Status.Nome}";
                 await ExibeSucessoAsync("Pedido cancelado com sucesso!", "Sucesso!");
             }
             catch (Exception ex)
@@ -965,6 +982,9 @@ namespace DalriFen.ViewModels
             NumeroPedido = $"DUPLI. ({PedidoEditando.Id})";
             PedidoEditando.Id = 0;
             PedidoEditando.Enviado = "N";
+            PedidoEditando.Data = DateTime.Now;
+            PedidoEditando.AdicionaStatus(EnumStatusPedido.A.ToString());
+            PedidoEditando.NumeroInterno = null;
         }
 
         /// <summary>
