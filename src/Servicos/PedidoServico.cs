@@ -517,7 +517,7 @@ namespace DalriFen.Servicos
             }
             try
             {
-                decimal percentualDesconto = Util.CalculaPorcentagemInversa(valorOriginal, valorAlterado);
+                decimal percentualDesconto = Util.CalculaPorcentagemInversa(valorAlterado, valorOriginal);
 
                 percentualDesconto = percentualDesconto < 0 ? 0 : Util.Arredonda(percentualDesconto, 5);
                 return percentualDesconto;

@@ -107,12 +107,12 @@ namespace DalriFen.Servicos
                 filtros = filtros == null ? new ParametrosPesquisaProduto(false) : filtros;
 
                 if (App.Configuracao.ProdutoPelaTabelaClienteBool)
-                    lista = await persistencia.ListarProdutosTabelaPrecosAsync(filtros);
-                else
                 {
                     filtros.TabelaPreco.RemoveValor();
-                    lista = await persistencia.ListarAsync(filtros);
+                    lista = await persistencia.ListarProdutosTabelaPrecosAsync(filtros);
                 }
+                else
+                    lista = await persistencia.ListarAsync(filtros);
 
                 AdicionaNotificacoes(persistencia.Notificacoes);
                 return lista ?? new List<Produto>();

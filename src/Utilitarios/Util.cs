@@ -106,7 +106,7 @@ public static class Util
     /// <summary>
     /// Percentual de desconto que transforma o valor original no valor alterado.
     /// </summary>
-    public static decimal CalculaPorcentagemInversa(decimal valorOriginal, decimal valorAlterado)
+    public static decimal CalculaPorcentagemInversa(decimal valorAlterado, decimal valorOriginal)
     {
         if (valorOriginal == 0)
             return 0;

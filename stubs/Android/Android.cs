@@ -19,7 +19,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        N = 24,
         UpsideDownCake = 34
     }
 

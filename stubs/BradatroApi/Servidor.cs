@@ -78,12 +78,8 @@ public static class Servidor
             };
         }));
         api.MapGet("cliente/ler/{cnpj}", (string cnpj) => UmOuNaoEncontrado(dados.Procura("clientes", "cpfcnpj", cnpj), "Cliente não encontrado."));
-        api.MapGet("cliente/listarCodigosAtivos", () => dados.Lista("clientes").Itens.Where(x => (string)x["ativo"] == "S").Select(x => (string)x["codigo"]));
         api.MapGet("cliente/listarEnderecos/{cnpj}", (string cnpj) => dados.Procura("clientes", "cpfcnpj", cnpj)?["enderecos"] ?? new JsonArray());
         api.MapGet("cliente/listarContatos/{cnpj}", (string cnpj) => dados.Procura("clientes", "cpfcnpj", cnpj)?["contatos"] ?? new JsonArray());
-        api.MapGet("cliente/listarRotas", () => dados.Lista("clientes").Itens.Select(x => (string)x["territorio"]).Distinct()
-            .Select(t => new { codigo = t, nome = t }));
-        api.MapGet("cliente/listarGruposPrecosEmUso", () => dados.Lista("clientes").Itens.Select(x => (string)x["grupoPreco"]).Distinct());
         api.MapPost("cliente/gravar", (JsonObject cliente) => dados.Grava("clientes", "codigo", cliente));
     }
 
@@ -118,9 +114,8 @@ public static class Servidor
             codigo = (string)p["codigo"], nome = (string)p["nome"], unidade = (string)p["unidade"],
             marcaCodigo = (string)p["marcaCodigo"], marcaNome = Nome("marcas", p["marcaCodigo"]),
             categoriaCodigo = (string)p["categoriaCodigo"], categoriaNome = Nome("categorias", p["categoriaCodigo"]),
-            preco = (decimal)p["preco"], estoque = (decimal)p["estoque"], tabelaPreco = "", imagemPrincipal = ""
+            preco = (decimal)p["preco"], estoque = (decimal)p["estoque"]
         }));
-        api.MapGet("produto/listarCodigosAtivos", () => dados.Lista("produtos").Itens.Where(x => (string)x["statusCodigo"] == "A").Select(x => (string)x["codigo"]));
         api.MapGet("produto/listarCategoriasEmUso", (HttpContext c) => Lista(c, EmUso("categorias", "categoriaCodigo", -1)));
         api.MapGet("produto/listarCategoriasEmUsoAPartir/{numeroLog:long}", (HttpContext c, long numeroLog) => Lista(c, EmUso("categorias", "categoriaCodigo", numeroLog)));
         api.MapGet("produto/listarMarcasEmUso", (HttpContext c) => Lista(c, EmUso("marcas", "marcaCodigo", -1)));
@@ -130,7 +125,6 @@ public static class Servidor
         api.MapGet("produto/listarImagensProdutos/{codigo}", (string codigo) => dados.Lista("imagens").Itens.Where(i => (string)i["codigoProduto"] == codigo));
         api.MapGet("produto/estoque/{codigo}", (string codigo) => UmOuNaoEncontrado(dados.Procura("estoques", "codigoProduto", codigo), "Estoque não encontrado."));
         api.MapGet("produto/estoqueApartir/{numeroLog:long}", (HttpContext c, long numeroLog) => Lista(c, dados.Lista("estoques", numeroLog)));
-        api.MapGet("pedido/consistirItem/{codigo}", (string codigo) => UmOuNaoEncontrado(ComEstoque(dados, dados.Procura("produtos", "codigo", codigo)), "Produto não encontrado."));
     }
 
     private static void MapeiaCreditoPrecos(RouteGroupBuilder api, BaseBradatro dados)
@@ -141,7 +135,6 @@ public static class Servidor
         api.MapGet("regraCredito/listarCategoriasAPartir/{numeroLog:long}", (HttpContext c, long numeroLog) => Lista(c, dados.Lista("categoriasCredito", numeroLog)));
         api.MapGet("regraCredito/listarCondicoesPagamento", (HttpContext c) => Lista(c, dados.Lista("condicoesPagamento")));
         api.MapGet("regraCredito/listarCondicoesPagamentoAPartir/{numeroLog:long}", (HttpContext c, long numeroLog) => Lista(c, dados.Lista("condicoesPagamento", numeroLog)));
-        api.MapGet("regraCredito/listarCodigoNome", () => dados.Lista("regrasCredito").Itens.Select(r => new { codigo = (string)r["codigo"], nome = (string)r["nome"] }));
         api.MapGet("tabelaprecos/listar", (HttpContext c) => Lista(c, dados.Lista("tabelasPrecos")));
         api.MapGet("tabelaprecos/listarAPartir/{numeroLog:long}", (HttpContext c, long numeroLog) => Lista(c, dados.Lista("tabelasPrecos", numeroLog)));
     }

@@ -1,4 +1,4 @@
-// Stand-in de Syncfusion.Licensing: guarda a chave registrada, mas nenhuma chave é válida aqui (a conferência
+// Stand-in de Syncfusion.Licensing: nenhuma chave é válida aqui (a conferência
 // sempre recusa), então a tela avisa uma vez e cada página de PDF leva a linha de documento sem licença.
 using TelaTexto;
 
@@ -8,14 +8,11 @@ namespace Syncfusion.Licensing
     {
         private static bool avisado;
 
-        internal static string Chave { get; private set; }
-
         /// <summary>Sempre falso: não existe chave válida neste stand-in.</summary>
         internal static bool Licenciado => false;
 
         public static void RegisterLicense(string licenseKey)
         {
-            Chave = licenseKey;
             if (!Licenciado && !avisado)
             {
                 avisado = true;

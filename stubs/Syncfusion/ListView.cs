@@ -49,21 +49,12 @@ namespace Syncfusion.Maui.DataSource
 
 namespace Syncfusion.Maui.ListView
 {
-    public enum SelectionMode
-    {
-        None,
-        Single,
-        SingleDeselect,
-        Multiple
-    }
-
     public class ListViewLoadedEventArgs : EventArgs
     {
     }
 
     public class SfListView : View
     {
-        public SelectionMode SelectionMode { get; set; } = SelectionMode.Single;
         public object SelectedItem { get; set; }
         public DataSource.DataSource DataSource { get; } = new();
 

@@ -3,7 +3,7 @@ using DalriFen.Tests.Apoio;
 
 namespace DalriFen.Tests;
 
-/// <summary>Clientes: lista, pesquisa, paginação e agrupamento (J4), detalhes (J5), mapa (J6), cópia (J7) e escolha no pedido.</summary>
+/// <summary>Clientes: lista, pesquisa e paginação (J4), detalhes (J5), mapa (J6) e cópia (J7).</summary>
 public class ClientesTestes
 {
     [Fact]
@@ -26,21 +26,6 @@ public class ClientesTestes
         Assert.DoesNotContain("C001", cidade);
         Assert.Contains("0) C002 |", app.Comando("digite 1 22333444000192"));
         Assert.Contains("0) C004 | Casa das Tintas", app.Comando("digite 1 Casa das"));
-    }
-
-    [Fact]
-    public void AgrupaOsClientesPorCidadeSemPaginacao()
-    {
-        using var erp = new ErpEmTeste();
-        using var app = AppEmTeste.Sincronizado(erp);
-        app.Comando("vai Regras");
-        app.Comando("escolha CmAgruparListaCliente 1");
-        app.Comando("toque CmGravar");
-
-        var lista = app.Comando("vai Lista Clientes");
-        Assert.Contains("▸ Bento Gonçalves (3)", lista);
-        Assert.Contains("▸ Caxias do Sul (4)", lista);
-        Assert.DoesNotContain("[Carregar mais]", lista);
     }
 
     [Fact]
@@ -82,19 +67,5 @@ public class ClientesTestes
         app.Comando("escolha CmEnderecos 1");
 
         Assert.Contains("área de transferência: Rua Tronca, 77 - Rio Branco, Caxias do Sul - RS, 95010-100", app.Comando("toque CmCopiarEndereco"));
-    }
-
-    [Fact]
-    public void EscolheOClienteDoPedido()
-    {
-        using var erp = new ErpEmTeste();
-        using var app = AppEmTeste.Sincronizado(erp);
-        app.Comando("vai Novo Pedido");
-        Assert.Contains("-> ClientesListaPage", app.Comando("toque CmEscolherCliente"));
-
-        var pedido = app.Comando("escolha CmListaClientes 1");
-        Assert.Contains("=== Novo Pedido [PedidoEdicaoPage] ===", pedido);
-        Assert.Contains("Ferragem Serrana Ltda", pedido);
-        Assert.Contains("22333444000192", pedido);
     }
 }

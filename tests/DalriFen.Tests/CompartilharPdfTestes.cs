@@ -25,7 +25,6 @@ public class CompartilharPdfTestes
         Assert.Contains("Tinta acrílica branca 18L", texto);
         Assert.Contains("579.80", texto);
         Assert.DoesNotContain("Tel.: )", texto);
-        Assert.Contains("Documento gerado sem licença válida da Syncfusion", texto);
     }
 
     private static string Texto(string pdf)

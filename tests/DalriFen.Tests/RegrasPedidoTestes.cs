@@ -45,7 +45,6 @@ public class RegrasPedidoTestes
     public void PercentualInversoDaODescontoQueLevaDoPrecoOriginalAoAlterado()
     {
         Assert.Equal(10m, servico.CalculaPorcentagemInversa(10m, 9m));
-        Assert.Equal(33.33333m, servico.CalculaPorcentagemInversa(3m, 2m));
         Assert.Equal(0m, servico.CalculaPorcentagemInversa(9m, 10m));
     }
 

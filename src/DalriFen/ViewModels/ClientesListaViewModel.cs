@@ -60,9 +60,9 @@ namespace DalriFen.ViewModels
                
                 ListaClientes = new ObservableCollection<Modelos.ClienteResumido>(clientes);
 
-                if (servico.TemErros)
+                if (App.ClienteServico.TemErros)
                 {
-                    await ExibeErroAsync(servico.ExibeErros(false, false), "Erro ao carregar lista de Clientes");
+                    await ExibeErroAsync("Erro ao carregar lista de Clientes", App.ClienteServico.ExibeErros(false, false));
                         ListaClientes = new ObservableCollection<Modelos.ClienteResumido>();
                 }
                 Ocupado = false;

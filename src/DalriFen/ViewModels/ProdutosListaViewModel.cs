@@ -173,8 +173,8 @@ public partial class ProdutosListaViewModel : VMBradatroBase
 
             if (this.servico.TemErros || ListaProdutos == null)
             {
-                await ExibeErroAsync(this.servico.ExibeErros(),
-                    "Erro ao listar produtos.");
+                await ExibeErroAsync("Erro ao listar produtos.",
+                    this.servico.ExibeErros());
             }
 
             if (listaConsulta.Count == 0)

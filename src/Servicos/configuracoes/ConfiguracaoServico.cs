@@ -716,7 +716,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
             Empresa = empresa ?? new Empresa();
 
-            App.Empresa = Empresa;
+            App.Empresa = empresa ?? new Empresa();
 
             return Empresa;
         }
@@ -793,7 +793,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
             Vendedor = vendedor ?? new();
 
-            App.Vendedor = Vendedor;
+            App.Vendedor = vendedor;
 
             return Vendedor;
         }
@@ -872,7 +872,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
             }
 
             ConfiguracaoAPI = configApi ?? new ConfiguracaoAPI();
-            App.ConfiguracaoAPI = ConfiguracaoAPI;
+            App.ConfiguracaoAPI = configApi;
             return configApi;
         }
         catch (Exception e)

@@ -93,7 +93,7 @@ namespace DalriFen.ViewModels
 
                 if (servicoProduto.TemErros)
                 {
-                    await ExibeErroAsync(servicoProduto.ExibeErros(false, false), "Erro leitura");
+                    await ExibeErroAsync("Erro leitura", servicoProduto.ExibeErros(false, false));
                     ItemPedido = null;
                     return;
                 }

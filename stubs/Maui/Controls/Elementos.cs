@@ -37,8 +37,6 @@ public class Element : BindableObject
     {
         Xaml = LeitorXaml.Carrega(this);
     }
-
-    public object FindByName(string name) => Xaml?.Nomes.GetValueOrDefault(name);
 }
 
 public class VisualElement : Element
@@ -95,13 +93,7 @@ public class Page : VisualElement
     {
     }
 
-    protected virtual void OnDisappearing()
-    {
-    }
-
     internal void Aparece() => OnAppearing();
-
-    internal void Desaparece() => OnDisappearing();
 }
 
 public class ContentPage : Page
@@ -134,7 +126,7 @@ public class Application : Element, IApplication
     {
     }
 
-    internal void SendStart() => OnStart();
+    internal void Inicia() => OnStart();
 }
 
 public abstract class Behavior : BindableObject

@@ -25,9 +25,6 @@ public class Shell : Page
 
     public static Shell Current => Application.Current?.MainPage as Shell;
 
-    /// <summary>ShellContent do flyout em que a pilha começa.</summary>
-    internal XElement ConteudoAtual { get; private set; }
-
     internal Page PaginaAtual => pilha.Count == 0 ? null : pilha[^1].Pagina;
 
     internal string RotaAtual => pilha.Count == 0 ? null : pilha[^1].Rota;
@@ -56,7 +53,6 @@ public class Shell : Page
             pagina.Title ??= conteudo.Attribute("Title")?.Value;
             paginasConteudo[conteudo] = pagina;
         }
-        ConteudoAtual = conteudo;
         pilha.Clear();
         pilha.Add((pagina, conteudo.Attribute("Route")?.Value ?? pagina.GetType().Name));
         Mostra(anterior, parametros);
@@ -145,7 +141,6 @@ public class Shell : Page
         }
         if (anterior == pagina)
             return;
-        anterior?.Desaparece();
         Tela.Escreve($"-> {RotaAtual}");
         pagina.Aparece();
         pagina.DisparaLoaded();

@@ -85,8 +85,7 @@ namespace Microsoft.Maui.ApplicationModel
 
     public enum BrowserLaunchMode
     {
-        SystemPreferred,
-        External
+        SystemPreferred
     }
 
     public static class Permissions
@@ -131,12 +130,9 @@ namespace Microsoft.Maui.ApplicationModel.DataTransfer
 
         private sealed class AreaTransferencia : IClipboard
         {
-            private string texto;
-
             public Task SetTextAsync(string text)
             {
-                texto = text;
-                Tela.Escreve($"área de transferência: {texto}");
+                Tela.Escreve($"área de transferência: {text}");
                 return Task.CompletedTask;
             }
         }
@@ -147,7 +143,6 @@ namespace Microsoft.Maui.Devices
 {
     public readonly record struct DevicePlatform(string Nome)
     {
-        public static DevicePlatform Android { get; } = new("Android");
         public static DevicePlatform WinUI { get; } = new("WinUI");
 
         public override string ToString() => Nome;
@@ -177,24 +172,14 @@ namespace Microsoft.Maui.Devices.Sensors
 
     public enum GeolocationAccuracy
     {
-        Default,
-        Lowest,
-        Low,
-        Medium,
-        High,
-        Best
+        High
     }
 
     public class GeolocationRequest
     {
         public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
         {
-            DesiredAccuracy = accuracy;
-            Timeout = timeout;
         }
-
-        public GeolocationAccuracy DesiredAccuracy { get; }
-        public TimeSpan Timeout { get; }
     }
 
     public interface IGeolocation
@@ -224,10 +209,7 @@ namespace Microsoft.Maui.Networking
 {
     public enum NetworkAccess
     {
-        Unknown,
         None,
-        Local,
-        ConstrainedInternet,
         Internet
     }
 

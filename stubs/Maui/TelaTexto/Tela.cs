@@ -78,7 +78,7 @@ public sealed class Tela
             if (app == null)
                 return;
             Imprime();
-            Executa(() => app.SendStart());
+            Executa(() => app.Inicia());
             Imprime();
             while (!fimEntrada)
             {
@@ -417,9 +417,7 @@ public sealed class Tela
             case "ActivityIndicator":
                 return Valor(el, xaml, contexto, "IsRunning") is true ? "(ocupado...)" : "";
             case "Image":
-                var fonte = el.Attribute("Source") != null ? V("Source")
-                    : Ligacao.Texto(el.Descendants().Select(s => Valor(s, xaml, contexto, "Uri")).FirstOrDefault(v => v != null));
-                return $"[imagem: {fonte}]";
+                return $"[imagem: {V("Source")}]";
             case "CollectionView":
             case "SfListView":
                 return $"lista{rotulo}";

@@ -1,6 +1,5 @@
 // Stand-in do CommunityToolkit.Maui (o NuGet daqui não o serve): o EventToCommandBehavior que as páginas usam
 // (a tela o executa quando o evento acontece) e o UseMauiCommunityToolkit do MauiProgram.
-using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 
@@ -16,9 +15,6 @@ namespace CommunityToolkit.Maui.Behaviors
 {
     public class EventToCommandBehavior : Behavior<VisualElement>
     {
-        public string EventName { get; set; }
-        public ICommand Command { get; set; }
-        public object CommandParameter { get; set; }
     }
 }
 
