@@ -1,11 +1,13 @@
 using DalriFen.Modelos;
+using DalriFen.Modelos.@base;
+using DalriFen.Modelos.Configuracoes;
 using DalriFen.Servicos;
 
 namespace DalriFen.Tests;
 
 /// <summary>
 /// Regras de valores do pedido: total do item com desconto e truncamento, limites de preço,
-/// percentual inverso e totais do pedido com desconto no valor total.
+/// percentual inverso, totais do pedido com desconto no valor total, itens inválidos e padrões do pedido.
 /// </summary>
 public class RegrasPedidoTestes
 {
@@ -63,5 +65,48 @@ public class RegrasPedidoTestes
         Assert.Equal(1.90m, pedido.DescontoValorTotal);
         Assert.Equal(36.20m, pedido.Valor);
         Assert.Equal(5m, pedido.ItensTotal);
+    }
+
+    [Fact]
+    public void ItemComQuantidadeZeroNaoEntraNosTotaisNemDeixaOPedidoValido()
+    {
+        var pedido = new Pedido
+        {
+            Destinatario = new Cliente { Codigo = "C001" },
+            Emissor = new Empresa { CPFCNPJ = "12345678000199" },
+            Pagamento = new CondicaoPagamento { Codigo = "001" },
+            EnderecoEntrega = new Endereco { Codigo = "EC101" },
+            Vendedor = new CodigoNomeDescricao("V01", "Vendedor", null)
+        };
+        pedido.AdicionaItem(servico.RecalculaTotaisItem(Item(10m), 2, 10m));
+        var semQuantidade = new PedidoItem { Codigo = "P2", VrUnit = 5m, VrUnitTabela = 5m, Valor = 5m, Desconto = 1m };
+        pedido.AdicionaItem(semQuantidade);
+
+        Assert.False(pedido.Valido());
+        Assert.Contains("Quantidade não pode ser zero.", pedido.ExibeErros());
+
+        pedido.RemoveItem(semQuantidade);
+        Assert.Equal(20m, pedido.Valor);
+        Assert.Equal(0m, pedido.DescontosProdutos);
+        Assert.Equal(2m, pedido.ItensTotal);
+    }
+
+    [Fact]
+    public void PedidoSemCondicaoDePagamentoRecebeAPadrao()
+    {
+        var pedido = new Pedido();
+        pedido.ConsisteValoresInserePadroes(servico.DiasPrevisaoEntregaPadrao(), servico.TransportadoraPadrao(), servico.CIFFOBPadrao(),
+            new CondicaoPagamento { Codigo = "001", Nome = "À vista" });
+
+        Assert.Equal("001", pedido.PagamentoCodigo);
+    }
+
+    [Fact]
+    public void ValoresIguaisComoObjetoNaoSaoDiferentes()
+    {
+        var pedido = new Pedido();
+        Assert.False(pedido.ValoresDiferentes((object)1.5m, (object)1.5m, "Valor", "teste"));
+        Assert.False(pedido.ValoresDiferentes((object)new DateTime(2026, 12, 11), (object)new DateTime(2026, 12, 11), "Data", "teste"));
+        Assert.True(pedido.ValoresDiferentes((object)"A", (object)"B", "Status", "teste"));
     }
 }

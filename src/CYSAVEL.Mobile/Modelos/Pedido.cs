@@ -124,7 +124,10 @@ public class Pedido : Modelos.Notificacao.Notificacao
         var itensTotal                  = ItensTotal;
         var volume                      = Volume;
     
-        RecalculaTotais();
+        if (!RecalculaTotais())
+        {
+            return false;
+        }
         if (   !ValidaCliente(Destinatario)
             || !ValidaEmissor(Emissor)
             || !ValidaCondicaoPagamento(Pagamento)
@@ -185,6 +188,11 @@ public class Pedido : Modelos.Notificacao.Notificacao
 
     public void SubtraiItemAosTotais(PedidoItem item)
     {
+        if (!ValidaItem(item))
+        {
+            return;
+        }
+        
         Valor               -= item.Valor;
         ValorMercadoria     -= item.Valor;
         ValorServico        -= 0.00m;
@@ -349,7 +357,7 @@ public class Pedido : Modelos.Notificacao.Notificacao
 
         StatusCodigo                    = status;
         var converteEnumStatus          = Enum.TryParse(status, out EnumStatusPedido enumStatusPedido);
-        var descricaoStatus             = enumStatusPedido.ExibeDescricao();
+        var descricaoStatus             = converteEnumStatus ? enumStatusPedido.ExibeDescricao() : status;
         Status                          = new CodigoNomeDescricao
                                         {
                                             Codigo      = status,
@@ -386,11 +394,13 @@ public class Pedido : Modelos.Notificacao.Notificacao
         bool transportadoraInserida    = ConsisteTransportadora(transportadoraPadrao);
         bool cifFObInserido            = ConsisteCIFFOB(cifFobPadrao);
         bool statusInserido            = ConsisteStatusPedido();
+        bool condicaoPagamentoInserida = ConsisteCondicaoPagamento(condicaoPagamentoPadrao);
 
         if (!(dataEntregaInserida 
             & transportadoraInserida 
             & cifFObInserido 
             & statusInserido
+            & condicaoPagamentoInserida
             ))
         {
 	        return false;

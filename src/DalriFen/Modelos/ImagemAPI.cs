@@ -35,7 +35,8 @@ namespace DalriFen.Modelos
 				FlagPrincipal = v.FlagPrincipal,
 				Nome = v.Nome,
 				Descricao = v.Descricao,
-				ConteudoBase64 = base64String
+				ConteudoBase64 = base64String,
+				Ordem = v.Ordem
 			};
 		}
 	}

@@ -124,7 +124,7 @@ namespace DalriFen.Modelos.Notificacao
 
         public bool ValoresDiferentes(object valorUm, object valorDois)
         {
-            if (valorUm != valorDois)
+            if (!Equals(valorUm, valorDois))
                 return true;
 
             return false;

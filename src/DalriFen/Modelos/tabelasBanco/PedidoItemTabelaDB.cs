@@ -118,7 +118,7 @@ public class PedidoItemTabelaDB : TabelaDBBase
         string tabelaPedidos = PedidoTabelaDB.TabelaNome();
 
         return "select " + System.Environment.NewLine +
-          "    " + Campos() + System.Environment.NewLine +
+          "    " + tabela + "." + string.Join("," + System.Environment.NewLine + "    " + tabela + ".", ListaCampos()) + System.Environment.NewLine +
           "from" + System.Environment.NewLine +
           "    " + tabela + System.Environment.NewLine +
           "inner join " + tabelaPedidos +

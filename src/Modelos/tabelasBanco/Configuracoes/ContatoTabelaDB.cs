@@ -46,7 +46,6 @@ namespace DalriFen.Modelos.tabelasBanco
                 "Nome" ,
                 "Email" ,
                 "TelefoneFixo",
-                "TelefoneFixo",
                 "TelefoneCelular",
                 "DadosAdicionais"
             };

@@ -85,7 +85,7 @@ namespace DalriFen.Persistencia.Base.Utilitarios
                 {
                     clausula = EnumSQLClausulaOperador.NotEquals;
                 }
-                else
+                else if (EnumSQLClausulaOperador.In == clausula || EnumSQLClausulaOperador.Between == clausula)
                 {
                     clausula = EnumSQLClausulaOperador.Equals;
                 }
@@ -105,7 +105,7 @@ namespace DalriFen.Persistencia.Base.Utilitarios
                 {
                     clausula = EnumSQLClausulaOperador.NotEquals;
                 }
-                else
+                else if (EnumSQLClausulaOperador.In == clausula || EnumSQLClausulaOperador.Between == clausula)
                 {
                     clausula = EnumSQLClausulaOperador.Equals;
                 }
@@ -120,7 +120,7 @@ namespace DalriFen.Persistencia.Base.Utilitarios
         }
         public void AdicionaValor(List<DateTime> valores, EnumSQLClausulaOperador clausula = EnumSQLClausulaOperador.Between, string formatoData = "")
         {
-            if (valores.Count == 0 || (valores[0] == Util.PadraoDataEmBrancoInf() && valores[1] == Util.PadraoDataEmBrancoSup()))
+            if (valores.Count == 0 || (valores.Count == 2 && valores[0] == Util.PadraoDataEmBrancoInf() && valores[1] == Util.PadraoDataEmBrancoSup()))
             {
                 Valores = new();
                 valores = new();
@@ -135,7 +135,7 @@ namespace DalriFen.Persistencia.Base.Utilitarios
                 {
                     clausula = EnumSQLClausulaOperador.NotEquals;
                 }
-                else
+                else if (EnumSQLClausulaOperador.In == clausula || EnumSQLClausulaOperador.Between == clausula)
                 {
                     clausula = EnumSQLClausulaOperador.Equals;
                 }

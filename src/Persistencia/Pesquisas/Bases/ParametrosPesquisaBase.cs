@@ -33,7 +33,7 @@ namespace DalriFen.Persistencia.Pesquisas
                 return;
             }
             ASCDescOrdenacao = ascDesc.ToString();
-            CamposOrdenacao = new List<string>() { nomeCampoOrdenacao };
+            CamposOrdenacao = new List<string>() { nomeCampoOrdenacao + " " + ASCDescOrdenacao };
         }
         /// <summary>
         /// adiciona um campo de ordenacao aos campos ja definidos
@@ -45,11 +45,11 @@ namespace DalriFen.Persistencia.Pesquisas
                 return;
             }
             ASCDescOrdenacao = ascDesc.ToString();
-            CamposOrdenacao.Add(nomeCampoOrdenacao);
+            CamposOrdenacao.Add(nomeCampoOrdenacao + " " + ASCDescOrdenacao);
         }
         public virtual string GerarOrdenacao()
         {
-            return CamposOrdenacao == null || CamposOrdenacao.Count == 0 ? "" : ("order by " + string.Join(", ", CamposOrdenacao) + " " + ASCDescOrdenacao);
+            return CamposOrdenacao == null || CamposOrdenacao.Count == 0 ? "" : ("order by " + string.Join(", ", CamposOrdenacao));
         }
         public virtual string GerarWhere(bool insereWhere = true) { return ""; }
         public virtual string GerarWhereOrdenacaPaginacao(bool insereWhere = true) { return $"{GerarWhere(insereWhere)}\r\n{GerarOrdenacao()}\r\n{GerarPaginacao()}"; }
@@ -99,7 +99,7 @@ namespace DalriFen.Persistencia.Pesquisas
             {
                 return;
             }
-            IndicePaginacao -= ItensPorPagina;
+            IndicePaginacao = Math.Max(0, IndicePaginacao - ItensPorPagina);
         }
         public virtual string GerarPaginacao()
         {

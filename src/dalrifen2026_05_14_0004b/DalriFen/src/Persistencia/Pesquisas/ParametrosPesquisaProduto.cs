@@ -73,7 +73,9 @@ namespace DalriFen.Persistencia.Pesquisas
             if (Nome.Valores.Count > 0) listaClausula.Add(Nome.GeraQueryCampo());
             if (NomeExtra.Valores.Count > 0) listaClausula.Add(NomeExtra.GeraQueryCampo());
             if (MarcaCodigo.Valores.Count > 0) listaClausula.Add(MarcaCodigo.GeraQueryCampo());
+            if (MarcaNome.Valores.Count > 0) listaClausula.Add(MarcaNome.GeraQueryCampo());
             if (CategoriaCodigo.Valores.Count > 0) listaClausula.Add(CategoriaCodigo.GeraQueryCampo());
+            if (CategoriaNome.Valores.Count > 0) listaClausula.Add(CategoriaNome.GeraQueryCampo());
             if (NCMCodigo.Valores.Count > 0) listaClausula.Add(NCMCodigo.GeraQueryCampo());
             if (StatusCodigo.Valores.Count > 0) listaClausula.Add(StatusCodigo.GeraQueryCampo());
             if (Texto.Valores.Count > 0) listaClausula.Add(Texto.GeraQueryCampo());
@@ -91,7 +93,9 @@ namespace DalriFen.Persistencia.Pesquisas
             valores.AddRange(Nome.Valores);
             valores.AddRange(NomeExtra.Valores);
             valores.AddRange(MarcaCodigo.Valores);
+            valores.AddRange(MarcaNome.Valores);
             valores.AddRange(CategoriaCodigo.Valores);
+            valores.AddRange(CategoriaNome.Valores);
             valores.AddRange(NCMCodigo.Valores);
             valores.AddRange(StatusCodigo.Valores);
             valores.AddRange(Texto.Valores);
