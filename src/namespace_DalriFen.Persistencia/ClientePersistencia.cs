@@ -286,7 +286,7 @@ where ClienteCodigo <> ?
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return true;
+                return false;
             }
         }
 

@@ -2,7 +2,7 @@ using DalriFen.Tests.Apoio;
 
 namespace DalriFen.Tests;
 
-/// <summary>Início do app (B1, B2) e as páginas do menu.</summary>
+/// <summary>Início do app (B1, B2), atualização do banco e as páginas do menu.</summary>
 public class AppTestes
 {
     [Fact]
@@ -29,7 +29,15 @@ public class AppTestes
             Assert.Equal("18", segundo.Consulta("select Versao from Configuracoes"));
             Assert.Equal("1", segundo.Consulta("select count(*) from RegistrosSincronizacoes"));
             Assert.Equal("22", segundo.Consulta("select count(*) from sqlite_master where type = 'table' and name <> 'sqlite_sequence'"));
+            segundo.Consulta("update Configuracoes set Versao = 17");
         }
+
+        // Banco na versão 17: a conversão das datas roda inteira (todas as tabelas) e o banco vai para a 18.
+        using var atualizado = new AppEmTeste(pasta);
+        Assert.Contains("Banco de dados atualizado com sucesso!", atualizado.Inicio);
+        Assert.Equal("18", atualizado.Consulta("select Versao from Configuracoes"));
+        Assert.Equal("0", atualizado.Consulta("select count(*) from sqlite_master t, pragma_table_info(t.name) c where t.type = 'table' and c.name like 'DataData%'"));
+        Assert.Equal("1", atualizado.Consulta("select count(*) from pragma_table_info('Vendedor') where name = 'DataNascimento'"));
     }
 
     [Fact]

@@ -86,9 +86,9 @@ namespace DalriFen.Persistencia
                     alteracoes += tran.InsertOrReplace((ConfiguracaoAPITabelaDB)configuracaoAPI);
                 });
 
-                await GravarVendedoresAdicionaisAsync(configuracao.ListaVendedoresAdicionais);
+                bool vendedoresAdicionaisGravados = await GravarVendedoresAdicionaisAsync(configuracao.ListaVendedoresAdicionais);
 
-                return alteracoes == 3;
+                return alteracoes == 3 && vendedoresAdicionaisGravados;
             }
             catch (Exception ex)
             {
@@ -380,7 +380,7 @@ namespace DalriFen.Persistencia
 
             if (!InicializaMetodos(idErro)) { return false; }
 
-            if (lista == null || lista.Count == 0) { return true; }
+            if (lista == null) { return true; }
 
             try
             {

@@ -44,6 +44,7 @@ namespace DalriFen.Persistencia
                         catch (Exception)
                         {
                             AdicionaErro($"Erro ao gravar item {pedido.Itens[i].Ordem} código {pedido.Itens[i].Codigo} - {pedido.Itens[i].Nome}", idErro);
+                            throw;
                         }
                     }
                 });
@@ -53,7 +54,8 @@ namespace DalriFen.Persistencia
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return true;
+                pedido.Id = 0;
+                return false;
             }
         }
 
@@ -94,6 +96,7 @@ namespace DalriFen.Persistencia
                         catch (Exception)
                         {
                             AdicionaErro($"Erro ao gravar item {pedido.Itens[i].Ordem} código {pedido.Itens[i].Codigo} - {pedido.Itens[i].Nome}", idErro);
+                            throw;
                         }
                     }
                 });
@@ -103,7 +106,7 @@ namespace DalriFen.Persistencia
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return true;
+                return false;
             }
         }
 
@@ -136,7 +139,7 @@ namespace DalriFen.Persistencia
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return true;
+                return false;
             }
         }
 
@@ -309,7 +312,7 @@ namespace DalriFen.Persistencia
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return true;
+                return false;
             }
         }
     }

@@ -363,16 +363,16 @@ RENAME column DataValidade TO Validade;
 
 
 
-alter table TabelasPreco
+alter table TabelasPrecos
 add column DataDataValidadeTabela datetime;
 
-update TabelasPreco
+update TabelasPrecos
 set DataDataValidadeTabela = datetime(DataValidadeTabela/10000000 - 62135596800, 'unixepoch');
 
-alter table TabelasPreco
+alter table TabelasPrecos
 DROP column DataValidadeTabela;
 
-alter table TabelasPreco
+alter table TabelasPrecos
 RENAME column DataDataValidadeTabela TO DataValidadeTabela;
 
 
@@ -391,10 +391,9 @@ alter table Vendedor
 RENAME column DataDataNascimento TO DataNascimento;";
 
                     await Db!.RunInTransactionAsync(tran => {
-                        try {
-                            tran.Execute(query17);
-                            tran.Commit();
-                        } catch { }
+                        foreach (string comando in query17.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                            tran.Execute(comando);
+                        tran.Commit();
                     });
                 }
 

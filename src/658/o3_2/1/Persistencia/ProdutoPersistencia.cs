@@ -258,7 +258,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
         catch (Exception ex)
         {
             AdicionaErro(ex, idErro);
-            return true;
+            return false;
         }
     }
     #endregion
@@ -514,7 +514,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 }
             });
 
-            return listaCategorias.Count > 0;
+            return categoriasAlteradas == listaCategorias.Count;
         }
         catch (Exception ex)
         {
@@ -600,7 +600,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 }
             });
 
-            return listaMarcas.Count > 0;
+            return categoriasAlteradas == listaMarcas.Count;
         }
         catch (Exception ex)
         {
