@@ -344,7 +344,7 @@ namespace DalriFen.Servicos
                 AdicionaNotificacoes(clienteServico.Notificacoes);
 
                 CondicaoPagamento cp = await CondicaoPagamentoPadraoAsync();
-                lista = lista.Count == 0 ? new List<CondicaoPagamento> { cp } : lista;
+                lista = lista.Count == 0 && cp != null ? new List<CondicaoPagamento> { cp } : lista;
                 return lista;
             }
             catch (Exception ex)
@@ -368,7 +368,7 @@ namespace DalriFen.Servicos
                 AdicionaNotificacoes(clienteServico.Notificacoes);
 
                 CondicaoPagamento cp = await CondicaoPagamentoPadraoAsync();
-                lista = lista.Count == 0 ? new List<CondicaoPagamento> { cp } : lista;
+                lista = lista.Count == 0 && cp != null ? new List<CondicaoPagamento> { cp } : lista;
                 return lista;
             }
             catch (Exception ex)
@@ -434,7 +434,9 @@ namespace DalriFen.Servicos
                             itensRemover.Add(i);
                             continue;
                         }
+                        var errosItensAnteriores = Notificacoes;
                         RecalculaTotaisItem(itensPedido[i], itensPedido[i].QPedida, tabelaProduto.Preco);
+                        Notificacoes.InsertRange(0, errosItensAnteriores);
                     }
                     catch (Exception ex)
                     {

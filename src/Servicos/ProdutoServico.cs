@@ -640,7 +640,7 @@ namespace DalriFen.Servicos
             var idErro = nameof(LerTabelaPrecoProdutoAsync);
 
             if (StringInvalida(codigoProduto, nameof(codigoProduto), idErro) || StringInvalida(codigoTabela, nameof(codigoTabela), idErro))
-                return new TabelaPrecoProduto();
+                return null;
 
             try
             {
@@ -655,7 +655,7 @@ namespace DalriFen.Servicos
             catch (Exception ex)
             {
                 AdicionaErro(ex, idErro);
-                return new TabelaPrecoProduto();
+                return null;
             }
         }
 
@@ -663,7 +663,7 @@ namespace DalriFen.Servicos
         {
             var idErro = nameof(ListarTabelasPrecosProdutosAsync);
 
-            if (StringInvalida(codigoProduto, nameof(codigoProduto), idErro))
+            if (codigoProduto != null && StringInvalida(codigoProduto, nameof(codigoProduto), idErro))
                 return new List<TabelaPrecoProduto>();
 
             try

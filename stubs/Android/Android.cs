@@ -145,7 +145,7 @@ namespace Java.IO
         }
     }
 
-    public class FileOutputStream
+    public class FileOutputStream : IDisposable
     {
         private readonly FileStream stream;
 
@@ -159,5 +159,7 @@ namespace Java.IO
         public void Flush() => stream.Flush();
 
         public void Close() => stream.Dispose();
+
+        public void Dispose() => stream.Dispose();
     }
 }

@@ -121,11 +121,14 @@ public class PdfGridHeaderCollection
 
 public class PdfGridLayoutResult
 {
-    internal PdfGridLayoutResult(RectangleF bounds)
+    internal PdfGridLayoutResult(PdfPage page, RectangleF bounds)
     {
+        Page = page;
         Bounds = bounds;
     }
 
+    /// <summary>Página onde a grade terminou (aqui a grade não passa para outra página: é a mesma).</summary>
+    public PdfPage Page { get; }
     public RectangleF Bounds { get; }
 }
 
@@ -184,7 +187,7 @@ public class PdfGrid
             if (!cabecalho)
                 indice++;
         }
-        return new PdfGridLayoutResult(new RectangleF(location.X, location.Y, larguras.Sum(), (float)(y - location.Y)));
+        return new PdfGridLayoutResult(page, new RectangleF(location.X, location.Y, larguras.Sum(), (float)(y - location.Y)));
     }
 
     private static XFont Fonte(PdfGridRow linha, int coluna) =>

@@ -422,7 +422,7 @@ namespace DalriFen.Servicos
             catch (Exception e)
             {
                 AdicionaErro(e, idErro);
-                return new CondicaoPagamento();
+                return null;
             }
         }
 
@@ -452,7 +452,7 @@ namespace DalriFen.Servicos
             catch (Exception e)
             {
                 AdicionaErro(e, idErro);
-                return new CondicaoPagamento();
+                return null;
             }
         }
 
@@ -879,7 +879,7 @@ namespace DalriFen.Servicos
             catch (Exception e)
             {
                 AdicionaErro(e, idErro);
-                return new CategoriaCredito();
+                return null;
             }
         }
 

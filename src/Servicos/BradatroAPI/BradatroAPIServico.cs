@@ -22,6 +22,7 @@ namespace DalriFen.Servicos.BradatroAPI
         private readonly JsonSerializerOptions _jsonSerializeOptions;
         private IConfiguracaoServico? _dbConfig;
         private bool configuracoesTemErros = false;
+        private bool renovandoToken = false;
 
         public BradatroAPIServico(IConfiguracaoAPIPersistencia configAPIDB) 
         {
@@ -209,8 +210,19 @@ namespace DalriFen.Servicos.BradatroAPI
             string idErro = metodoExecucao;
             try
             {
-                if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-                    return await AtualizaTokenRefreshTokenAsync();
+                // Um 401 durante a própria renovação (token novo recusado) não renova de novo
+                if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized && !renovandoToken)
+                {
+                    renovandoToken = true;
+                    try
+                    {
+                        return await AtualizaTokenRefreshTokenAsync();
+                    }
+                    finally
+                    {
+                        renovandoToken = false;
+                    }
+                }
 
                 return false;
             }
@@ -1516,8 +1528,8 @@ namespace DalriFen.Servicos.BradatroAPI
         private async Task<bool> TesteLerProdutoAsync()
         {
             string idErro = nameof(TesteLerProdutoAsync);
-            Cliente? cliente = await LerClienteAsync("1101");
-            return ObjetoInvalido<Cliente>(cliente, "Produto 1101", idErro);
+            Produto? produto = await LerProdutoAsync("1101");
+            return ObjetoInvalido<Produto>(produto, "Produto 1101", idErro);
         }
 
         private async Task<bool> TesteLerEstoqueAsync()

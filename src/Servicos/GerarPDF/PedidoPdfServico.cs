@@ -141,7 +141,7 @@ namespace DalriFen.Servicos.GerarPDF
 
         private float DesenhaPagamentoFrete()
         {
-            float larguraTotal = paginaLargura - margem * 2;
+            float larguraTotal = paginaLargura - margem * 5;
             float l1 = larguraTotal * 0.25f;                //transporte
             float l2 = larguraTotal * 0.5f;                 //pagamento
             float l3 = larguraTotal * 0.25f;                //outras informações
@@ -268,6 +268,8 @@ namespace DalriFen.Servicos.GerarPDF
 
             grid.ApplyBuiltinStyle(PdfGridBuiltinStyle.ListTable4Accent3);
             PdfGridLayoutResult pdfGridLayout = grid.Draw(Pagina, new Syncfusion.Drawing.PointF(margem, y));
+            Pagina = pdfGridLayout.Page;
+            Graficos = Pagina.Graphics;
             y = pdfGridLayout.Bounds.Bottom + espacamentoLinhaTexto;
         }
 
@@ -496,12 +498,12 @@ namespace DalriFen.Servicos.GerarPDF
         private bool CorTomEscuro(int alpha, int r, int g, int b)
         {
             Microsoft.Maui.Graphics.Color cor1 = Microsoft.Maui.Graphics.Color.FromRgba((byte)0xFF, (byte)0x5B, (byte)0x7E, (byte)0xD7);
-            return cor1.GetLuminosity() > 0.4f;
+            return cor1.GetLuminosity() < 0.4f;
         }
 
         private bool CorTomEscuro(PdfColor cor)
         {
-            return Microsoft.Maui.Graphics.Color.FromInt(cor.ToArgb()).GetLuminosity() > 0.4f;
+            return Microsoft.Maui.Graphics.Color.FromInt(cor.ToArgb()).GetLuminosity() < 0.4f;
         }
 
         private void InsereValoresItemPedidoGrid(PdfGrid grid, string codigo, string nome, decimal quantidade, string unidade, decimal precoTab, decimal precoVenda, decimal desconto, decimal total)

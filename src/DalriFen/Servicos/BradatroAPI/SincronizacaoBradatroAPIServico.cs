@@ -57,7 +57,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> ClientesAsync(bool buscarTodos = false)
     {
         string idErro = "ClientesAsync";
-        LimpaErros();
 
         try
         {
@@ -97,7 +96,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> RegrasCreditoAsync(bool buscarTodos = false)
     {
         string idErro = "RegrasCreditoAsync";
-        LimpaErros();
 
         try
         {
@@ -135,7 +133,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> CategoriasCreditoAsync(bool buscarTodos = false)
     {
         string idErro = "CategoriasCreditoAsync";
-        LimpaErros();
 
         try
         {
@@ -173,7 +170,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> CondicoesPagamentoAsync(bool buscarTodos = false)
     {
         string idErro = "CondicoesPagamentoAsync";
-        LimpaErros();
 
         try
         {
@@ -211,7 +207,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> ProdutosAsync(bool buscarTodos = false)
     {
         string idErro = "ProdutosAsync";
-        LimpaErros();
 
         try
         {
@@ -249,7 +244,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> ProdutosImagensAsync(bool buscarTodos = false)
     {
         string idErro = "ProdutosImagensAsync";
-        LimpaErros();
 
         try
         {
@@ -287,7 +281,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> EstoquesAsync(bool buscarTodos = false)
     {
         string idErro = "EstoquesAsync";
-        LimpaErros();
 
         try
         {
@@ -326,7 +319,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> CategoriasAsync(bool buscarTodos = false)
     {
         string idErro = "CategoriasAsync";
-        LimpaErros();
 
         try
         {
@@ -343,6 +335,7 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
 
             if (!await produtoServico.GravarCategoriasAsync(consulta.lista))
             {
+                AdicionaNotificacoes(produtoServico.Notificacoes);
                 return false;
             }
 
@@ -361,7 +354,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> MarcasAsync(bool buscarTodos = false)
     {
         string idErro = "MarcasAsync";
-        LimpaErros();
 
         try
         {
@@ -378,6 +370,7 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
 
             if (!await produtoServico.GravarMarcasAsync(consulta.lista))
             {
+                AdicionaNotificacoes(produtoServico.Notificacoes);
                 return false;
             }
 
@@ -396,7 +389,6 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
     public async Task<bool> TabelasPrecosAsync(bool buscarTodos = false)
     {
         string idErro = "TabelasPrecosAsync";
-        LimpaErros();
 
         try
         {

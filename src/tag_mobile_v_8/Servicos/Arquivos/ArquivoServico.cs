@@ -57,7 +57,7 @@ namespace DalriFen.Servicos.Arquivos
                 {
                     file.Delete();
                 }
-                Java.IO.FileOutputStream fileOutputStream = new Java.IO.FileOutputStream(file);
+                using Java.IO.FileOutputStream fileOutputStream = new Java.IO.FileOutputStream(file);
                 fileOutputStream.Write(stream.ToArray());
                 fileOutputStream.Flush();
                 fileOutputStream.Close();
@@ -80,7 +80,7 @@ namespace DalriFen.Servicos.Arquivos
                     }
                     else
                     {
-                        Android.Net.Uri path = Android.Net.Uri.Parse(file.AbsolutePath);
+                        Android.Net.Uri path = Android.Net.Uri.Parse("file://" + file.AbsolutePath);
                         Intent intent = new Intent(Intent.ActionView);
                         intent.SetDataAndType(path, contentType);
                         intent = Intent.CreateChooser(intent, "Abrir arquivo");
@@ -115,7 +115,7 @@ namespace DalriFen.Servicos.Arquivos
                 {
                     file.Delete();
                 }
-                Java.IO.FileOutputStream fileOutputStream = new Java.IO.FileOutputStream(file);
+                using Java.IO.FileOutputStream fileOutputStream = new Java.IO.FileOutputStream(file);
                 fileOutputStream.Write(stream.ToArray());
                 fileOutputStream.Flush();
                 fileOutputStream.Close();
