@@ -63,11 +63,11 @@ public partial class ClienteEdicaoPage : ContentPage {
 
         Cliente = await servico.LerAsync(ClienteResumido.CPFCNPJ!);
 
-        ListaEnderecos = Cliente.Enderecos;
-        EnderecoSelecionado = Cliente.Enderecos?.FirstOrDefault();
+        ListaEnderecos = Cliente?.Enderecos;
+        EnderecoSelecionado = Cliente?.Enderecos?.FirstOrDefault();
 
-        ListaContatos = Cliente.Contatos;
-        ContatoSelecionado = Cliente.Contatos?.FirstOrDefault();
+        ListaContatos = Cliente?.Contatos;
+        ContatoSelecionado = Cliente?.Contatos?.FirstOrDefault();
     }
 
     bool ocupado;

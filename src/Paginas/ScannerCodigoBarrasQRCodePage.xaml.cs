@@ -76,6 +76,17 @@ public partial class ScannerCodigoBarrasQRCodePage : ContentPage
     private void CmToken_TextChanged(object sender, TextChangedEventArgs e)
     {
         string text = e.NewTextValue;
+
+        // Token digitado: só transfere quando o texto já é um token completo (sem alerta a cada tecla)
+        try
+        {
+            JsonSerializer.Deserialize<ConfiguracaoAPI>(Util.ProtegeString.Decrypt(text));
+        }
+        catch
+        {
+            return;
+        }
+
         ConsisteTranfereDados(text);
     }
 }

@@ -159,6 +159,8 @@ public partial class SincronizacaoPage : ContentPage
         }
         catch (Exception ex)
         {
+            Ocupado = false;
+            ExibeBotao = true;
             await Util.ExibeErroAsync("Erro desconhecido ao executar a sincronização." + Environment.NewLine + ex.Message, "Erro");
         }
     }

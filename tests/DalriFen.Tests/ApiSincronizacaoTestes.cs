@@ -41,6 +41,9 @@ public class ApiSincronizacaoTestes
         Assert.Contains("«Usuário»: vendedor", lida);
 
         app.Comando("toque CmLerQRCode");
+        // Digitado à mão: o token ainda incompleto não abre alerta a cada tecla.
+        Assert.DoesNotContain("Erro desconhecido", app.Comando("digite CmToken " + erp.TokenConfiguracao[..10]));
+        Assert.DoesNotContain("Erro desconhecido", app.Comando("digite CmToken " + erp.TokenConfiguracao[..^1]));
         Assert.Contains("«URL da API»: api", app.Comando("digite CmToken " + erp.TokenConfiguracao));
         Assert.Contains("-> SincronizacaoPage", app.Comando("toque CmGravar"));
     }
@@ -123,5 +126,12 @@ public class ApiSincronizacaoTestes
         using var terceiro = new AppEmTeste(pasta);
         Assert.Contains("-> SincronizacaoPage", terceiro.Inicio);
         Assert.Contains("Sincronização finalizada com sucesso.", terceiro.Comando("vai Sincronização"));
+
+        // Um ERP que recusa todo token novo: a renovação não se repete sem fim, o app fica na página da API.
+        using var erpSemSessao = new ErpEmTeste(minutosToken: 0);
+        using var recusado = new AppEmTeste();
+        var tela = recusado.ConfiguraApi(erpSemSessao);
+        Assert.DoesNotContain("-> SincronizacaoPage", tela);
+        Assert.EndsWith("> ", tela);
     }
 }

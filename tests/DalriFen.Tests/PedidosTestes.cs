@@ -61,6 +61,15 @@ public class PedidosTestes
         Assert.DoesNotContain("003 - 30/60/90 dias", ouro);
         Assert.DoesNotContain("003 - 30/60/90 dias", TelaPedido.AdicionaItem(app, 2, "1"));
         Assert.Contains("003 - 30/60/90 dias", TelaPedido.AdicionaItem(app, 3, "2"));
+
+        // Cliente de outra tabela de preço: os itens vão ao preço dela; o que não tem preço nela sai do pedido, com aviso.
+        app.Consulta("delete from TabelasPrecos where CodProduto = 'P003' and TabelaPreco = 'T2'");
+        var outraTabela = TelaPedido.EscolheCliente(app, 1);
+        Assert.Contains("Produto P003 não tem preço na tabela T2.", outraTabela);
+        var pagina = outraTabela.Split("===")[^1];
+        Assert.Contains("0) P004 | Tinta acrílica branca 18L | 2 | LT | 318.89", pagina);
+        Assert.DoesNotContain("P003", pagina);
+        Assert.Matches(@"Valor total\r?\n\s*\d+\. 637\.78", pagina);
     }
 
     [Fact]

@@ -56,8 +56,8 @@ namespace DalriFen.ViewModels
                 await ExibeErroAsync(servico.ExibeErros(false,false),"Erro");
                 return;
             }
-            ListaEnderecos = new ObservableCollection<Endereco>(Cliente.Enderecos);
-            EnderecoSelecionado = Cliente.Enderecos[0];
+            ListaEnderecos = new ObservableCollection<Endereco>(Cliente?.Enderecos ?? new List<Endereco>());
+            EnderecoSelecionado = ListaEnderecos.FirstOrDefault();
 
         }
         #endregion
@@ -68,7 +68,7 @@ namespace DalriFen.ViewModels
             try
             {
                 var textoEndereco = $"{EnderecoSelecionado.Logradouro}, {EnderecoSelecionado.Numero} - {EnderecoSelecionado.Bairro}, {EnderecoSelecionado.Cidade} - {EnderecoSelecionado.Estado}, {EnderecoSelecionado.CEP}";
-                var uri = new Uri($"https://www.google.com/maps/search/?api=1&query=google+pizza");
+                var uri = new Uri($"https://www.google.com/maps/search/?api=1&query={Uri.EscapeDataString(textoEndereco)}");
                 await Browser.Default.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
             }
             catch (Exception erro)

@@ -62,7 +62,7 @@ namespace DalriFen.ViewModels
 
                 if (App.ClienteServico.TemErros)
                 {
-                    await ExibeErroAsync("Erro ao carregar lista de Clientes", App.ClienteServico.ExibeErros(false, false));
+                    await ExibeErroAsync(App.ClienteServico.ExibeErros(false, false), "Erro ao carregar lista de Clientes");
                         ListaClientes = new ObservableCollection<Modelos.ClienteResumido>();
                 }
                 Ocupado = false;
@@ -70,6 +70,7 @@ namespace DalriFen.ViewModels
             }
             catch (Exception erro)
             {
+                Ocupado = false;
                 await ExibeErroAsync(erro, idErro, "Erro");
             }
         }
@@ -94,6 +95,7 @@ namespace DalriFen.ViewModels
             }
             catch (Exception erro)
             {
+                Ocupado = false;
                 await ExibeErroAsync(erro, idErro, "Erro");
             }
         }

@@ -173,8 +173,8 @@ public partial class ProdutosListaViewModel : VMBradatroBase
 
             if (this.servico.TemErros || ListaProdutos == null)
             {
-                await ExibeErroAsync("Erro ao listar produtos.",
-                    this.servico.ExibeErros());
+                await ExibeErroAsync(this.servico.ExibeErros(),
+                    "Erro ao listar produtos.");
             }
 
             if (listaConsulta.Count == 0)
@@ -186,6 +186,7 @@ public partial class ProdutosListaViewModel : VMBradatroBase
         }
         catch (Exception e)
         {
+            Ocupado = false;
             await ExibeErroAsync(e, idErro, "Erro");
         }
     }
@@ -220,6 +221,7 @@ public partial class ProdutosListaViewModel : VMBradatroBase
         }
         catch (Exception e)
         {
+            Ocupado = false;
             await ExibeErroAsync(e, idErro, "Erro");
         }
     }

@@ -93,7 +93,7 @@ namespace DalriFen.ViewModels
 
                 if (servicoProduto.TemErros)
                 {
-                    await ExibeErroAsync("Erro leitura", servicoProduto.ExibeErros(false, false));
+                    await ExibeErroAsync(servicoProduto.ExibeErros(false, false), "Erro leitura");
                     ItemPedido = null;
                     return;
                 }
@@ -157,33 +157,38 @@ namespace DalriFen.ViewModels
 
         #region Cálculos
 
-        public async Task CalculaTotaisItemAsync()
+        public async Task<bool> CalculaTotaisItemAsync()
         {
             string idErro = "CalculaTotaisItemAsync";
             if (ValorInvalido(QuantidadePedida, nameof(QuantidadePedida), idErro) || ValorInvalido(PrecoAlterado, nameof(PrecoAlterado), idErro) || ValorNegativo(DescontoPorcentagem, nameof(DescontoPorcentagem), idErro))
             {
                 await ExibeErroAsync(ExibeErros(), "Erro");
-                return;
+                return false;
             }
             try
             {
                 ItemPedido = servicoPedido.RecalculaTotaisItem(ItemPedido, QuantidadePedida, PrecoAlterado, DescontoPorcentagem);
+                bool calculado = !servicoPedido.TemErros;
                 if (servicoPedido.TemErros)
                 {
                     await ExibeErroAsync(servicoPedido.ExibeErros(), "Erro");
                 }
                 await AtribuiValoresItemAsync(ItemPedido);
+                return calculado;
             }
             catch (Exception ex)
             {
                 await ExibeErroAsync($"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}", "Erro");
+                return false;
             }
         }
 
         public async Task CalculaTotaisItemDescontoAsync()
         {
             string idErro = "CalculaTotaisItemDescontoAsync";
-            if (bloqueiaEventoDescontoPorcentagem || ValorNegativo(DescontoPorcentagem, nameof(DescontoPorcentagem), idErro))
+            if (bloqueiaEventoDescontoPorcentagem)
+                return;
+            if (ValorNegativo(DescontoPorcentagem, nameof(DescontoPorcentagem), idErro))
             {
                 await ExibeErroAsync(ExibeErros(), "Erro");
                 return;
@@ -211,7 +216,9 @@ namespace DalriFen.ViewModels
         public async Task CalculaTotaisItemAlterandoPrecoAsync()
         {
             string idErro = "CalculaTotaisItemAlterandoPrecoAsync";
-            if (bloqueiaEventoPrecoAlterado || ValorNegativo(PrecoAlterado, nameof(PrecoAlterado), idErro))
+            if (bloqueiaEventoPrecoAlterado)
+                return;
+            if (ValorNegativo(PrecoAlterado, nameof(PrecoAlterado), idErro))
             {
                 await ExibeErroAsync(ExibeErros(), "Erro");
                 return;
@@ -313,7 +320,8 @@ namespace DalriFen.ViewModels
             }
             try
             {
-                await CalculaTotaisItemAsync();
+                if (!await CalculaTotaisItemAsync())
+                    return;
 
                 if (!await servicoPedido.ConsisteEstoqueAsync(ItemPedido))
                 {

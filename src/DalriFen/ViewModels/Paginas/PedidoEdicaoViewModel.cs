@@ -183,6 +183,10 @@ namespace DalriFen.ViewModels
             {
                 await ExibeErroAsync($"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}");
             }
+            finally
+            {
+                carregado = true;
+            }
         }
 
         public void Receive(IncluirItemPedidoMessage message)
@@ -318,6 +322,7 @@ namespace DalriFen.ViewModels
                 List<PedidoItem> listaVerificar = ItensPedido.Select(x => x).ToList();
                 await servico.RecalculaTotaisItensNovaTabelaPrecoAsync(listaVerificar, tabelaPrecoClienteNovo);
                 ItensPedido = new ObservableCollection<PedidoItem>(listaVerificar);
+                PedidoEditando.Itens = listaVerificar;
                 await RecalculaTotaisPedidoAsync();
                 if (servico.TemErros)
                 {
@@ -586,9 +591,9 @@ namespace DalriFen.ViewModels
 
                     // Soma itens novos ao item, e recalcula desconto
                     PedidoItem temp = Util.DuplicaObjeto(ItensPedido[indexItemJaInserido]);
-                    PedidoEditando.SubtraiItemAosTotais(temp);   // Subtrai valores antigos aos totais
                     if (temp == null)
                         return false; // Impossivel recuperar instancia original nao processa a alteração
+                    PedidoEditando.SubtraiItemAosTotais(temp);   // Subtrai valores antigos aos totais
 
                     temp.VrUnitTabela = item.VrUnitTabela;
                     temp.VrUnit = item.VrUnit;
@@ -632,6 +637,7 @@ namespace DalriFen.ViewModels
 
                 InicializaTotaisPedido();
                 bool recalculado = PedidoEditando.RecalculaTotais();
+                AtualizaTotais();
                 if (!recalculado)
                     await ExibeErroAsync(PedidoEditando.ExibeErros(false, false), "Erro");
 
@@ -940,6 +946,7 @@ namespace DalriFen.ViewModels
             }
             catch (Exception ex)
             {
+                Ocupado = false;
                 await ExibeErroAsync($"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}");
             }
         }
@@ -1143,6 +1150,8 @@ namespace DalriFen.ViewModels
             try
             {
                 string temp = await ExibeQuestao("Desconto valor total (%)", $"{PedidoEditando.PorcentagemDescontoValorTotal}", Keyboard.Numeric, "Desconto Valor Total (%)");
+                if (temp == null)
+                    return; // Cancelado: mantém o desconto atual
                 DescontoValorTotal = Util.ConverteParaDecimal(temp, 0);
                 PedidoEditando.AdicionaDescontoValorTotal(DescontoValorTotal);
                 AtualizaTotais();

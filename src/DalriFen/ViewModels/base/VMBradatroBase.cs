@@ -44,7 +44,7 @@ public class VMBradatroBase : ObservableObject
             return;
         }
 
-        await App.TagUtil.ShowAlertAsync("Atenção", mensagem);
+        await App.TagUtil.ShowAlertAsync(titulo, mensagem);
         return;
     }
 
@@ -61,7 +61,7 @@ public class VMBradatroBase : ObservableObject
             return;
         }
 
-        await App.TagUtil.ShowAlertAsync("Atenção", mensagem);
+        await App.TagUtil.ShowAlertAsync(titulo, mensagem);
         return;
     }
 
@@ -78,7 +78,7 @@ public class VMBradatroBase : ObservableObject
             return;
         }
 
-        await App.TagUtil.ShowAlertAsync("Atenção", mensagem);
+        await App.TagUtil.ShowAlertAsync(titulo, mensagem);
         return;
     }
 
@@ -92,7 +92,7 @@ public class VMBradatroBase : ObservableObject
     /// <returns></returns>
     public virtual async Task ExibeErroAsync(Exception ex, string idErro, string titulo = "Erro")
     {
-        await App.TagUtil.ShowAlertAsync("Erro desconhecido",
+        await App.TagUtil.ShowAlertAsync(titulo,
             $"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}");
         return;
     }
