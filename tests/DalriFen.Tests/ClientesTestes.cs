@@ -42,6 +42,14 @@ public class ClientesTestes
         Assert.Contains("Picker CmContatos «Contatos»: Carlos Souza", cliente);
         Assert.Contains("E-mail: compras@bompreco.example", cliente);
         Assert.Contains("CEP: 95010-100", app.Comando("escolha CmEnderecos 1"));
+
+        // Cliente que não está mais no aparelho (lista aberta antes da limpeza): a página abre vazia, sem exceção.
+        app.Comando("vai Lista Clientes");
+        app.Comando("vai LimpezaRestauracaoPage");
+        app.Envia("toque CmLimparClientes");
+        app.Comando("1");
+        app.Comando("vai Lista Clientes");
+        Assert.DoesNotContain("exceção", app.Comando("escolha CmListaClientes 0"));
     }
 
     [Fact]
