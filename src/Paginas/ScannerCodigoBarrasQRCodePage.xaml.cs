@@ -16,12 +16,12 @@ public partial class ScannerCodigoBarrasQRCodePage : ContentPage
         Token = "";
 	}
 
-    public async void ConsisteTranfereDados(string tokenCriptografado)
+    public async Task<bool> ConsisteTranfereDados(string tokenCriptografado)
     {
         try
         {
             if (Util.StringVaziaNulaEmBranco(tokenCriptografado))
-                return;
+                return false;
 
             var tokenAPI = JsonSerializer.Deserialize<ConfiguracaoAPI> (Util.ProtegeString.Decrypt(tokenCriptografado));            
 
@@ -30,16 +30,17 @@ public partial class ScannerCodigoBarrasQRCodePage : ContentPage
             if (Util.StringVaziaNulaEmBranco(tokenAPI.UsuarioLogin) || Util.StringVaziaNulaEmBranco(tokenAPI.SenhaLogin))
             {
                 await App.TagUtil.ShowAlertAsync("Atenção", "O QRCode não é valido para a configuração do APP.", "OK");
-                return;
+                return false;
             }
 
             // Transfere para a tela que receberá os dados
             await Util.AcessaPaginaSemVoltar("ConfiguracaoAPIEdicaoPage", "ConfiguracaoAPI", tokenAPI);
-
+            return true;
         }
         catch (Exception ex)
         {
             await App.TagUtil.ShowAlertAsync("Atenção", "Erro desconhecido. " + ex.Message, "OK");
+            return false;
         }
     }
 
@@ -47,6 +48,12 @@ public partial class ScannerCodigoBarrasQRCodePage : ContentPage
     {
         try
         {
+            // Um código por vez: a câmera para até o código lido ser tratado e volta se ele não servir
+            var leitor = (ZXing.Net.Maui.Controls.CameraBarcodeReaderView)sender;
+            if (!leitor.IsDetecting)
+                return;
+            leitor.IsDetecting = false;
+
             Dispatcher.Dispatch(async () =>
             {
                 string text = e.Results[0].Value;
@@ -55,11 +62,12 @@ public partial class ScannerCodigoBarrasQRCodePage : ContentPage
                 if (Util.StringVaziaNulaEmBranco(text))
                 {
                     await App.TagUtil.ShowAlertAsync("Atenção", "O QRCode não contém nenhuma informação - texto em branco.", "OK");
+                    leitor.IsDetecting = true;
                     return;
 
                 }
 
-                ConsisteTranfereDados(text);
+                leitor.IsDetecting = !await ConsisteTranfereDados(text);
             });
         }
         catch (Exception ex)

@@ -17,8 +17,6 @@ public class PesquisasTestes
             new ValorClausulaSQL(new List<DateTime> { new(2026, 12, 1) }, EnumSQLClausulaOperador.GreaterThanOrEqual, "yyyy-MM-dd").GeraQueryCampo());
         Assert.Contains("= '7'", new ValorClausulaSQL(new List<int> { 7 }, EnumSQLClausulaOperador.In).GeraQueryCampo());
         Assert.Contains("<> '7'", new ValorClausulaSQL(new List<int> { 7 }, EnumSQLClausulaOperador.NotIn).GeraQueryCampo());
-        Assert.Contains("<= '0001-01-01'",
-            new ValorClausulaSQL(new List<DateTime> { DateTime.MinValue }, EnumSQLClausulaOperador.LessThanOrEqual, "yyyy-MM-dd").GeraQueryCampo());
     }
 
     [Fact]

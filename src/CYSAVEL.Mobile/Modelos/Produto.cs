@@ -105,8 +105,8 @@ public class ProdutoResumido
 
         get
         {
-            var      cor     = Application.Current!.UserAppTheme == AppTheme.Light? Color.FromHex("000000") : Color.FromHex("FFFFFF");
-            var      cor2    = Application.Current!.UserAppTheme == AppTheme.Light? Color.FromHex("DC143C") : Color.FromHex("DC143C");
+            var      cor     = Application.Current!.RequestedTheme == AppTheme.Light? Color.FromHex("000000") : Color.FromHex("FFFFFF");
+            var      cor2    = Application.Current!.RequestedTheme == AppTheme.Light? Color.FromHex("DC143C") : Color.FromHex("DC143C");
 
             if(Estoque > 0)
             {

@@ -8,8 +8,8 @@ namespace DalriFen.Utilitarios
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            Color textColor = Application.Current.UserAppTheme == AppTheme.Light ? Color.FromArgb("000000") : Color.FromArgb("FFFFFF");
-            Color textColorNegativo = Application.Current.UserAppTheme == AppTheme.Light ? Color.FromArgb("#DC143C") : Color.FromArgb("#DC143C");
+            Color textColor = Application.Current.RequestedTheme == AppTheme.Light ? Color.FromArgb("000000") : Color.FromArgb("FFFFFF");
+            Color textColorNegativo = Application.Current.RequestedTheme == AppTheme.Light ? Color.FromArgb("#DC143C") : Color.FromArgb("#DC143C");
 
             return (decimal)value <= 0 ? textColorNegativo : textColor;
         }

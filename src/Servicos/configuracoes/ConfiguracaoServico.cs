@@ -793,7 +793,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
             Vendedor = vendedor ?? new();
 
-            App.Vendedor = vendedor;
+            App.Vendedor = Vendedor;
 
             return Vendedor;
         }

@@ -95,6 +95,7 @@ namespace DalriFen.ViewModels
                 {
                     await ExibeErroAsync(servicoProduto.ExibeErros(false, false), "Erro leitura");
                     ItemPedido = null;
+                    ocupado = false;
                     return;
                 }
 
@@ -109,6 +110,7 @@ namespace DalriFen.ViewModels
             }
             catch (Exception ex)
             {
+                ocupado = false;
                 await ExibeErroAsync($"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}", "Erro");
             }
         }
@@ -129,6 +131,7 @@ namespace DalriFen.ViewModels
             }
             catch (Exception ex)
             {
+                ocupado = false;
                 await ExibeErroAsync($"Erro desconhecido ao executar {idErro}.{Environment.NewLine}{ex.Message}", "Erro");
             }
         }

@@ -122,6 +122,10 @@ public class Application : Element, IApplication
 
     public ApplicationModel.AppTheme UserAppTheme { get; set; }
 
+    /// <summary>Tema em uso: o escolhido no app ou, sem escolha, o do aparelho (aqui, claro).</summary>
+    public ApplicationModel.AppTheme RequestedTheme =>
+        UserAppTheme == ApplicationModel.AppTheme.Unspecified ? ApplicationModel.AppTheme.Light : UserAppTheme;
+
     protected virtual void OnStart()
     {
     }
