@@ -32,8 +32,7 @@ public class PesquisasTestes
     [Fact]
     public void ConsultaDosItensDoPedidoFuncionaComAJuncaoDosPedidos()
     {
-        var banco = Path.Combine(Directory.CreateTempSubdirectory("dalrifen-").FullName, "itens.db3");
-        using var conexao = new SQLite.SQLiteConnection(banco);
+        using var conexao = new SQLite.SQLiteConnection(":memory:");
         conexao.Execute("create table Pedidos (Id integer primary key, Valor)");
         conexao.Execute($"create table PedidosItens ({string.Join(", ", PedidoItemTabelaDB.ListaCampos())})");
         conexao.Execute("insert into Pedidos (Id) values (1)");
@@ -43,7 +42,5 @@ public class PesquisasTestes
 
         var item = Assert.Single(conexao.Query<PedidoItemTabelaDB>(PedidoItemTabelaDB.QuerySelectTodos(filtros), filtros.ListarValores()));
         Assert.Equal(5, item.Id);
-        conexao.Close();
-        Directory.Delete(Path.GetDirectoryName(banco), true);
     }
 }
