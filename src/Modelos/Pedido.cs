@@ -227,7 +227,7 @@ public class Pedido : Modelos.Notificacao.Notificacao
         {
             return true;
         }
-        var sucesso = false;
+        var itemInvalido = false;
         var descontoValorTotal = DescontoValorTotal;
         var porcentagemDescontoValorTotal = PorcentagemDescontoValorTotal;
         
@@ -237,7 +237,7 @@ public class Pedido : Modelos.Notificacao.Notificacao
         {
             var item = Itens[i];
             item.Ordem = (i + 1);
-            sucesso = !ValidaItem(item) || sucesso;
+            itemInvalido = !ValidaItem(item) || itemInvalido;
             SomaItemAosTotais(item);
         }
         
@@ -245,7 +245,7 @@ public class Pedido : Modelos.Notificacao.Notificacao
         DescontoValorTotal = descontoValorTotal;
         PorcentagemDescontoValorTotal = porcentagemDescontoValorTotal;
 
-        if(sucesso)
+        if(itemInvalido)
         {
             return false;
         }

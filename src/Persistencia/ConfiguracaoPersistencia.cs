@@ -238,15 +238,15 @@ namespace DalriFen.Persistencia
 
             try
             {
-                RegistrosSincronizacoes configuracao = await Db.Table<RegistrosSincronizacoes>().FirstOrDefaultAsync();
+                RegistrosSincronizacoes registros = await Db.Table<RegistrosSincronizacoes>().FirstOrDefaultAsync();
 
-                if (configuracao == null)
+                if (registros == null)
                 {
                     AdicionaErro("A consulta pela configuração de registros de sincronizações retornou um resultado inesperado.", idErro);
                     return new RegistrosSincronizacoes();
                 }
 
-                return configuracao;
+                return registros;
             }
             catch (Exception ex)
             {
@@ -330,18 +330,18 @@ namespace DalriFen.Persistencia
 
         public async Task<bool> GravarAplicativoConfigurado()
         {
-            string queryAtualizaVersao;
+            string queryAtualizaConfigurado;
             string idErro = nameof(GravarAplicativoConfigurado);
 
             if (!InicializaMetodos(idErro)) { return false; }
 
             try
             {
-                queryAtualizaVersao = $" update {ConfiguracaoTabelaDB.TabelaNome()} set {nameof(ConfiguracaoTabelaDB.Configurado)} = ? ";
+                queryAtualizaConfigurado = $" update {ConfiguracaoTabelaDB.TabelaNome()} set {nameof(ConfiguracaoTabelaDB.Configurado)} = ? ";
 
                 await Db.RunInTransactionAsync(tran =>
                 {
-                    tran.Execute(queryAtualizaVersao, "S");
+                    tran.Execute(queryAtualizaConfigurado, "S");
                     tran.Commit();
                 });
 

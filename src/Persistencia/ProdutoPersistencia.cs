@@ -580,7 +580,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            int categoriasAlteradas = 0;
+            int marcasAlteradas = 0;
 
             await Db.RunInTransactionAsync(tran =>
             {
@@ -588,9 +588,9 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 {
                     try
                     {
-                        MarcaTabelaDB catDb = (MarcaTabelaDB)listaMarcas[i];
+                        MarcaTabelaDB marcaDb = (MarcaTabelaDB)listaMarcas[i];
 
-                        categoriasAlteradas += tran.InsertOrReplace(catDb);
+                        marcasAlteradas += tran.InsertOrReplace(marcaDb);
                     }
                     catch (Exception)
                     {
@@ -600,7 +600,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
                 }
             });
 
-            return categoriasAlteradas == listaMarcas.Count;
+            return marcasAlteradas == listaMarcas.Count;
         }
         catch (Exception ex)
         {

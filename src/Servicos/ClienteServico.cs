@@ -210,7 +210,7 @@ namespace DalriFen.Servicos
 
             try
             {
-                (List<Cliente>? clientes, long data) retorno = await bradatroAPI.ListarClientesAsync();
+                (List<Cliente>? clientes, long numeroLog) retorno = await bradatroAPI.ListarClientesAsync();
 
                 if (bradatroAPI.TemErros)
                 {
@@ -499,7 +499,7 @@ namespace DalriFen.Servicos
             {
                 List<CondicaoPagamento> condicoes = new List<CondicaoPagamento>();
 
-                (List<RegraCredito>? regras, long data) resposta = await bradatroAPI.ListarRegrasCreditoAsync();
+                (List<RegraCredito>? regras, long numeroLog) resposta = await bradatroAPI.ListarRegrasCreditoAsync();
 
                 if (bradatroAPI.TemErros)
                 {
@@ -567,7 +567,7 @@ namespace DalriFen.Servicos
 
             try
             {
-                (List<RegraCredito>? regras, long data) resposta = await bradatroAPI.ListarRegrasCreditoAsync();
+                (List<RegraCredito>? regras, long numeroLog) resposta = await bradatroAPI.ListarRegrasCreditoAsync();
 
                 AdicionaNotificacoes(bradatroAPI.Notificacoes);
 
@@ -658,7 +658,7 @@ namespace DalriFen.Servicos
             {
                 List<RegraCreditoCondicaoPagamento> regrasCondicoes = new List<RegraCreditoCondicaoPagamento>();
 
-                (List<RegraCredito>? regras, long data) regras = await bradatroAPI.ListarRegrasCreditoAsync();
+                (List<RegraCredito>? regras, long numeroLog) regras = await bradatroAPI.ListarRegrasCreditoAsync();
 
                 if (bradatroAPI.TemErros)
                 {

@@ -17,9 +17,9 @@ namespace DalriFen.Utilitarios
                     ListView.DataSource.GroupDescriptors.Add(new Syncfusion.Maui.DataSource.GroupDescriptor()
                     {
                         PropertyName = "Cidade",
-                        KeySelector = ((obj1) =>
+                        KeySelector = ((objeto) =>
                         {
-                            var item = (obj1 as ClienteResumido);
+                            var item = (objeto as ClienteResumido);
                             return item.Cidade ?? "";
                         })
                     });
@@ -31,9 +31,9 @@ namespace DalriFen.Utilitarios
                     ListView.DataSource.GroupDescriptors.Add(new Syncfusion.Maui.DataSource.GroupDescriptor()
                     {
                         PropertyName = "CidadeEBairro",
-                        KeySelector = ((obj1) =>
+                        KeySelector = ((objeto) =>
                         {
-                            var item = (obj1 as ClienteResumido);
+                            var item = (objeto as ClienteResumido);
                             return item.CidadeEBairro ?? "";
                         })
                     });

@@ -17,9 +17,9 @@ namespace DalriFen.Utilitarios
                     ListView.DataSource.GroupDescriptors.Add(new Syncfusion.Maui.DataSource.GroupDescriptor()
                     {
                         PropertyName = "CategoriaCodigo",
-                        KeySelector = ((obj1) =>
+                        KeySelector = ((objeto) =>
                         {
-                            var item = (obj1 as ProdutoResumido);
+                            var item = (objeto as ProdutoResumido);
                             return item.CategoriaNome ?? "";
                         })
                     });
@@ -31,9 +31,9 @@ namespace DalriFen.Utilitarios
                     ListView.DataSource.GroupDescriptors.Add(new Syncfusion.Maui.DataSource.GroupDescriptor()
                     {
                         PropertyName = "MarcaCodigo",
-                        KeySelector = ((obj1) =>
+                        KeySelector = ((objeto) =>
                         {
-                            var item = (obj1 as ProdutoResumido);
+                            var item = (objeto as ProdutoResumido);
                             return item.MarcaNome ?? "";
                         })
                     });

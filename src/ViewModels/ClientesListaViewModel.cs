@@ -130,7 +130,7 @@ namespace DalriFen.ViewModels
         }
 
         [RelayCommand]
-        private async Task EvPesquisaTermoGeral2()
+        private async Task EvPesquisaTermoGeralListaCarregada()
         {
             if(!carregado)
             {

@@ -590,27 +590,27 @@ namespace DalriFen.ViewModels
                         return true; // Item "tratado" (cancelado a inclusão)
 
                     // Soma itens novos ao item, e recalcula desconto
-                    PedidoItem temp = Util.DuplicaObjeto(ItensPedido[indexItemJaInserido]);
-                    if (temp == null)
+                    PedidoItem itemSomado = Util.DuplicaObjeto(ItensPedido[indexItemJaInserido]);
+                    if (itemSomado == null)
                         return false; // Impossivel recuperar instancia original nao processa a alteração
-                    PedidoEditando.SubtraiItemAosTotais(temp);   // Subtrai valores antigos aos totais
+                    PedidoEditando.SubtraiItemAosTotais(itemSomado);   // Subtrai valores antigos aos totais
 
-                    temp.VrUnitTabela = item.VrUnitTabela;
-                    temp.VrUnit = item.VrUnit;
-                    temp.DescontoPerc = item.DescontoPerc;
-                    temp.QPedida += item.QPedida;
-                    temp.PesoLiquidoTotal += item.PesoLiquidoTotal;
-                    temp.PesoBrutoTotal += item.PesoBrutoTotal;
-                    temp.Volumes += item.Volumes;
+                    itemSomado.VrUnitTabela = item.VrUnitTabela;
+                    itemSomado.VrUnit = item.VrUnit;
+                    itemSomado.DescontoPerc = item.DescontoPerc;
+                    itemSomado.QPedida += item.QPedida;
+                    itemSomado.PesoLiquidoTotal += item.PesoLiquidoTotal;
+                    itemSomado.PesoBrutoTotal += item.PesoBrutoTotal;
+                    itemSomado.Volumes += item.Volumes;
 
-                    decimal totalItemTemp = Util.Trunca((temp.DescontoPerc > 0 ? temp.VrUnitTabela : temp.VrUnit) * temp.QPedida);
-                    decimal descontoCalculado = Util.CalculaDescontoRemovendoZeros(totalItemTemp, temp.DescontoPerc);
-                    temp.Valor = totalItemTemp - descontoCalculado;
-                    temp.Desconto = descontoCalculado;
+                    decimal totalItemSomado = Util.Trunca((itemSomado.DescontoPerc > 0 ? itemSomado.VrUnitTabela : itemSomado.VrUnit) * itemSomado.QPedida);
+                    decimal descontoCalculado = Util.CalculaDescontoRemovendoZeros(totalItemSomado, itemSomado.DescontoPerc);
+                    itemSomado.Valor = totalItemSomado - descontoCalculado;
+                    itemSomado.Desconto = descontoCalculado;
 
-                    PedidoEditando.Itens[indexItemJaInserido] = temp;
-                    ItensPedido[indexItemJaInserido] = temp;
-                    PedidoEditando.SomaItemAosTotais(temp);
+                    PedidoEditando.Itens[indexItemJaInserido] = itemSomado;
+                    ItensPedido[indexItemJaInserido] = itemSomado;
+                    PedidoEditando.SomaItemAosTotais(itemSomado);
                     AtualizaTotais();
                     return true; // Item encontrado na lista, cancela o novo item (faz alteração no atual)
                 }
@@ -1149,10 +1149,10 @@ namespace DalriFen.ViewModels
             string idErro = "EvDescontoValorTotal";
             try
             {
-                string temp = await ExibeQuestao("Desconto valor total (%)", $"{PedidoEditando.PorcentagemDescontoValorTotal}", Keyboard.Numeric, "Desconto Valor Total (%)");
-                if (temp == null)
+                string resposta = await ExibeQuestao("Desconto valor total (%)", $"{PedidoEditando.PorcentagemDescontoValorTotal}", Keyboard.Numeric, "Desconto Valor Total (%)");
+                if (resposta == null)
                     return; // Cancelado: mantém o desconto atual
-                DescontoValorTotal = Util.ConverteParaDecimal(temp, 0);
+                DescontoValorTotal = Util.ConverteParaDecimal(resposta, 0);
                 PedidoEditando.AdicionaDescontoValorTotal(DescontoValorTotal);
                 AtualizaTotais();
             }

@@ -166,7 +166,7 @@ public class PedidoTabelaDB : TabelaDBBase
         string tabela = TabelaNome();
         string tabelaClientes = ClienteTabelaDB.TabelaNome();
 
-        string espacoNome =
+        string campoDestinatarioNome =
                         "(select " +
                             tabelaClientes + "." + nameof(ClienteTabelaDB.Nome) +
                         "  from " +
@@ -175,7 +175,7 @@ public class PedidoTabelaDB : TabelaDBBase
                             tabelaClientes + "." + nameof(ClienteTabelaDB.CPFCNPJ) + " = " + tabela + "." + nameof(DestinatarioCNPJCPF) + " ) " +
                     "  as " + "DestinatarioNome";
 
-        string espacoNomeReduzido =
+        string campoDestinatarioNomeReduzido =
                         "(select " +
                             tabelaClientes + "." + nameof(ClienteTabelaDB.NomeReduzido) +
                         "  from " +
@@ -189,8 +189,8 @@ public class PedidoTabelaDB : TabelaDBBase
             tabela + "." + nameof(Id),
             tabela + "." + nameof(Responsavel),
             tabela + "." + nameof(DestinatarioCNPJCPF),
-            espacoNome + "",
-            espacoNomeReduzido + "",
+            campoDestinatarioNome + "",
+            campoDestinatarioNomeReduzido + "",
             tabela + "." + nameof(StatusCodigo),
             tabela + "." + nameof(PagamentoCodigo),
             tabela + "." + nameof(Data),

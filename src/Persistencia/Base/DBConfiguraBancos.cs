@@ -209,22 +209,22 @@ public class DBConfiguraBancos : Notificacao, IDBConfiguraBancos {
                     await Db!.CreateTableAsync<ImagemTabelaDB>()!;
                 }
                 if (versaoAtual <= 12) {
-                    string query10a = $"alter table {ConfiguracaoTabelaDB.TabelaNome()}" +
+                    string queryAdicionaColunaAgruparListaCliente = $"alter table {ConfiguracaoTabelaDB.TabelaNome()}" +
                         $"\r\n    add column {nameof(ConfiguracaoTabelaDB.AgruparListaCliente)} " +
                         $"char(1) not null default 'N';";
-                    string query10b = $"alter table {ConfiguracaoTabelaDB.TabelaNome()}" +
+                    string queryAdicionaColunaAgruparListaProduto = $"alter table {ConfiguracaoTabelaDB.TabelaNome()}" +
                         $"\r\n    add column {nameof(ConfiguracaoTabelaDB.AgruparListaProduto)} " +
                         $"char(1) not null default 'N';";
 
                     await Db!.RunInTransactionAsync(tran => {
                         try {
-                            tran.Execute(query10b);
+                            tran.Execute(queryAdicionaColunaAgruparListaProduto);
                             tran.Commit();
                         } catch { }
                     });
                     await Db!.RunInTransactionAsync(tran => {
                         try {
-                            tran.Execute(query10a);
+                            tran.Execute(queryAdicionaColunaAgruparListaCliente);
                             tran.Commit();
                         } catch { }
                     });

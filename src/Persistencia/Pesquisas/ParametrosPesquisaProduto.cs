@@ -26,20 +26,20 @@ namespace DalriFen.Persistencia.Pesquisas
             if (desabilitaPaginacao)
                 DesabilitaPaginacao();
 
-            var tbPedido = Modelos.tabelasBanco.ProdutoTabelaDB.TabelaNome();
+            var tbProduto = Modelos.tabelasBanco.ProdutoTabelaDB.TabelaNome();
 
-            Codigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Codigo), tbPedido);
-            Nome = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Nome), tbPedido);
-            NomeExtra = new ValorClausulaSQL(nameof(ProdutoTabelaDB.NomeExtra), tbPedido);
-            MarcaCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.MarcaCodigo), tbPedido);
+            Codigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Codigo), tbProduto);
+            Nome = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Nome), tbProduto);
+            NomeExtra = new ValorClausulaSQL(nameof(ProdutoTabelaDB.NomeExtra), tbProduto);
+            MarcaCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.MarcaCodigo), tbProduto);
             MarcaNome = new ValorClausulaSQL(nameof(MarcaTabelaDB.Nome), Modelos.tabelasBanco.MarcaTabelaDB.TabelaNome());
-            CategoriaCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.CategoriaCodigo), tbPedido);
+            CategoriaCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.CategoriaCodigo), tbProduto);
             CategoriaNome = new ValorClausulaSQL(nameof(CategoriaTabelaDB.Nome), Modelos.tabelasBanco.CategoriaTabelaDB.TabelaNome());
-            NCMCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.NCMCodigo), tbPedido);
-            StatusCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.StatusCodigo), tbPedido);
-            Texto = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Texto), tbPedido);
-            GTIN = new ValorClausulaSQL(nameof(ProdutoTabelaDB.GTIN), tbPedido);
-            Estoque = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Estoque), tbPedido);
+            NCMCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.NCMCodigo), tbProduto);
+            StatusCodigo = new ValorClausulaSQL(nameof(ProdutoTabelaDB.StatusCodigo), tbProduto);
+            Texto = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Texto), tbProduto);
+            GTIN = new ValorClausulaSQL(nameof(ProdutoTabelaDB.GTIN), tbProduto);
+            Estoque = new ValorClausulaSQL(nameof(ProdutoTabelaDB.Estoque), tbProduto);
             TabelaPreco = new ValorClausulaSQL(nameof(TabelaPrecoProdutoTabelaDB.TabelaPreco), Modelos.tabelasBanco.TabelaPrecoProdutoTabelaDB.TabelaNome());
         }
 

@@ -66,13 +66,13 @@ namespace DalriFen.Servicos.Arquivos
                 {
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 24)
                     {
-                        var apkURI = FileProvider.GetUriForFile(
+                        var arquivoURI = FileProvider.GetUriForFile(
                             Android.App.Application.Context,
                             Android.App.Application.Context.PackageName
                             + ".provider", file);
 
                         Intent intent = new Intent(Intent.ActionView);
-                        intent.SetData(apkURI);
+                        intent.SetData(arquivoURI);
                         intent.AddFlags(ActivityFlags.NewTask);
                         intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 

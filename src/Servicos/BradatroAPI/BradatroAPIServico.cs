@@ -1223,13 +1223,13 @@ namespace DalriFen.Servicos.BradatroAPI
                 HttpResponseMessage response = await _httpCli.PostAsync($"{App.ConfiguracaoAPI.EnderecoBase}/{App.ConfiguracaoAPI.UrlAPI}/pedido/gravar", ConverteObjetoStringContent(pedido));
                 if (response.IsSuccessStatusCode)
                 {
-                    ResponseCadastroPedido? response2 = await JsonSerializer.DeserializeAsync<ResponseCadastroPedido>(await response.Content.ReadAsStreamAsync(), _jsonSerializeOptions);
-                    if (response2!.IdInterna.StringVaziaNulaEmBranco())
+                    ResponseCadastroPedido? respostaCadastro = await JsonSerializer.DeserializeAsync<ResponseCadastroPedido>(await response.Content.ReadAsStreamAsync(), _jsonSerializeOptions);
+                    if (respostaCadastro!.IdInterna.StringVaziaNulaEmBranco())
                     {
                         AdicionaErro("Cadastro na API não retornou uma ID interna.", idErro);
                         return null;
                     }
-                    return response2.IdInterna;
+                    return respostaCadastro.IdInterna;
                 }
                 if (await ConsisteResponseErrorAutorizacao(response, idErro))
                     return await GravarPedidoAsync(pedido);

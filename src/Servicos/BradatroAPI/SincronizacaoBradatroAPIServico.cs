@@ -18,13 +18,13 @@ public class SincronizacaoBradatroAPIServico: ServicoBase, ISincronizacaoBradatr
 
     public SincronizacaoBradatroAPIServico(
         IBradatroAPIServico bradatroAPI, 
-        IClienteServico persistenciaCliente, 
+        IClienteServico clienteServico, 
         IProdutoServico produtoServico,
         IPedidoPersistencia persistenciaPedido)
     {
 
         this.bradatroAPI = bradatroAPI;
-        this.clienteServico = persistenciaCliente;
+        this.clienteServico = clienteServico;
         this.produtoServico = produtoServico;
         this.persistenciaPedido = persistenciaPedido;
     }

@@ -142,9 +142,9 @@ namespace DalriFen.Servicos.GerarPDF
         private float DesenhaPagamentoFrete()
         {
             float larguraTotal = paginaLargura - margem * 5;
-            float l1 = larguraTotal * 0.25f;                //transporte
-            float l2 = larguraTotal * 0.5f;                 //pagamento
-            float l3 = larguraTotal * 0.25f;                //outras informações
+            float larguraPagamento = larguraTotal * 0.25f;
+            float larguraEntrega = larguraTotal * 0.5f;
+            float larguraOutrasInformacoes = larguraTotal * 0.25f;
 
             InsereSecaoTitulo("CONDIÇÕES");
             float yAux = y;
@@ -158,20 +158,20 @@ namespace DalriFen.Servicos.GerarPDF
 
             y = yAux;
             Graficos.DrawString("PAGAMENTO", FonteReduzida, BrushCorPreto, new Syncfusion.Drawing.PointF(posX, y), FormatacaoAEsquerda);
-            Syncfusion.Drawing.RectangleF bounds1 = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(l1, altura));
-            Graficos.DrawString($"{Pedido.Pagamento.Codigo} - {Pedido.Pagamento.Nome}", FonteNormal, BrushCorPreto, bounds1, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
+            Syncfusion.Drawing.RectangleF areaPagamento = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(larguraPagamento, altura));
+            Graficos.DrawString($"{Pedido.Pagamento.Codigo} - {Pedido.Pagamento.Nome}", FonteNormal, BrushCorPreto, areaPagamento, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
 
             y = yAux;
-            posX = margem * 2 + l1 + margem;
+            posX = margem * 2 + larguraPagamento + margem;
             Graficos.DrawString("ENTREGA", FonteReduzida, BrushCorPreto, new Syncfusion.Drawing.PointF(posX, y), FormatacaoAEsquerda);
-            Syncfusion.Drawing.RectangleF bounds2 = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(l2, altura));
-            Graficos.DrawString($"{Pedido.CIFFOBCodigo} : {Pedido.EnderecoEntrega}", FonteNormal, BrushCorPreto, bounds2, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
+            Syncfusion.Drawing.RectangleF areaEntrega = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(larguraEntrega, altura));
+            Graficos.DrawString($"{Pedido.CIFFOBCodigo} : {Pedido.EnderecoEntrega}", FonteNormal, BrushCorPreto, areaEntrega, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
 
             y = yAux;
-            posX = margem * 2 + l1 + margem + l2 + margem;
+            posX = margem * 2 + larguraPagamento + margem + larguraEntrega + margem;
             Graficos.DrawString("OUTRAS INF.", FonteReduzida, BrushCorPreto, new Syncfusion.Drawing.PointF(posX, y), FormatacaoAEsquerda);
-            Syncfusion.Drawing.RectangleF bounds3 = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(l3, altura));
-            Graficos.DrawString($"Entrega: {(Pedido.DataPrevEntrega == DateTime.MinValue ? "-" : Pedido.DataPrevEntrega)}", FonteNormal, BrushCorPreto, bounds3, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
+            Syncfusion.Drawing.RectangleF areaOutrasInformacoes = new Syncfusion.Drawing.RectangleF(new Syncfusion.Drawing.PointF(posX, y + 2), new Syncfusion.Drawing.SizeF(larguraOutrasInformacoes, altura));
+            Graficos.DrawString($"Entrega: {(Pedido.DataPrevEntrega == DateTime.MinValue ? "-" : Pedido.DataPrevEntrega)}", FonteNormal, BrushCorPreto, areaOutrasInformacoes, new PdfStringFormat(PdfTextAlignment.Left, PdfVerticalAlignment.Top));
 
             y = yAux + altura;
 
@@ -262,8 +262,8 @@ namespace DalriFen.Servicos.GerarPDF
             }
             for (int i = 0; i < Pedido.Itens.Count; i++)
             {
-                var itens = Pedido.Itens[i];
-                InsereValoresItemPedidoGrid(grid, itens.Codigo, itens.Nome, itens.QPedida, itens.Unidade, itens.VrUnitTabela, itens.VrUnit, itens.Desconto, itens.Valor);
+                var item = Pedido.Itens[i];
+                InsereValoresItemPedidoGrid(grid, item.Codigo, item.Nome, item.QPedida, item.Unidade, item.VrUnitTabela, item.VrUnit, item.Desconto, item.Valor);
             }
 
             grid.ApplyBuiltinStyle(PdfGridBuiltinStyle.ListTable4Accent3);
@@ -448,9 +448,9 @@ namespace DalriFen.Servicos.GerarPDF
             posX = -111 == posX ? margem : posX;
             posY = -111 == posY ? y : posY;
 
-            float descont = fonte.Height + espacamentoLinhaTexto;
+            float alturaLinha = fonte.Height + espacamentoLinhaTexto;
             Graficos.DrawString(texto, fonte, corTexto, new Syncfusion.Drawing.PointF(posX, posY), formatacao);
-            y += descont;
+            y += alturaLinha;
         }
 
         private void InsereTexto(string texto, float posX, float posY = -111)
