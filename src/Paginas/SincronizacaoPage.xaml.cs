@@ -58,7 +58,7 @@ public partial class SincronizacaoPage : ContentPage
             // Verifica as configurações de conexão
             if (!await App.SincronizacaoServico.Conectado())
             {
-                TextoEvento = ((INotificacao)App.SincronizacaoServico).ExibeErros(false, false);
+                TextoEvento = App.SincronizacaoServico.ExibeErros(false, false);
 
                 Ocupado = false;
                 ExibeBotao = false;
@@ -72,32 +72,32 @@ public partial class SincronizacaoPage : ContentPage
             TextoEvento = "Sincronizando configurações";
             await App.SincronizacaoServico.ConfiguracoesAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Categorias Credito";
             await App.SincronizacaoServico.CategoriasCreditoAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Regras Credito";
             await App.SincronizacaoServico.RegrasCreditoAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Condiçoes Pagamento";
             await App.SincronizacaoServico.CondicoesPagamentoAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Categorias";
             await App.SincronizacaoServico.CategoriasAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Marcas";
             await App.SincronizacaoServico.MarcasAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             //
             // Entidades de médio volume de informação
@@ -105,7 +105,7 @@ public partial class SincronizacaoPage : ContentPage
             TextoEvento = "Sincronizando Clientes";
             await App.SincronizacaoServico.ClientesAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             //
             // Entidades de alto volume de informação
@@ -113,17 +113,17 @@ public partial class SincronizacaoPage : ContentPage
             TextoEvento = "Sincronizando Produtos";
             await App.SincronizacaoServico.ProdutosAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Estoques";
             await App.SincronizacaoServico.EstoquesAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             TextoEvento = "Sincronizando Precos";
             await App.SincronizacaoServico.TabelasPrecosAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             //
             // Entidades de alto volume de informação
@@ -131,7 +131,7 @@ public partial class SincronizacaoPage : ContentPage
             TextoEvento = "Sincronizando Imagens de produtos";
             await App.SincronizacaoServico.ProdutosImagensAsync(false);
 
-            AdicionaErros(((INotificacao)App.SincronizacaoServico).ExibeErros(false, false));
+            AdicionaErros(App.SincronizacaoServico.ExibeErros(false, false));
 
             bool completouSemErros = listaErros.Count == 0;
 

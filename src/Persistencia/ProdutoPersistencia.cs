@@ -126,9 +126,8 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
             }
 
             string query = ProdutoTabelaDB.QuerySelectTodosPrecoTabelaPreco(filtros);
-            var result = await Db.QueryAsync<Produto>(query,
+            return await Db.QueryAsync<Produto>(query,
                                                                 filtros.ListarValores());
-            return result;
         }
         catch (Exception ex)
         {
@@ -176,8 +175,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
             for (int i = 0; i < lista.Count; i++)
             {
-                var saved = await ExecutaGravacaoAsync(lista[i]);
-                alteracoes += (saved ? 1 : 0);
+                alteracoes += await ExecutaGravacaoAsync(lista[i]) ? 1 : 0;
             }
 
             return alteracoes == lista.Count;
@@ -281,9 +279,8 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
         try
         {
             string query = ProdutoTabelaDB.QuerySelectListagem(filtros);
-            var resultDb = await Db.QueryAsync<ProdutoResumido>(query,
+            return await Db.QueryAsync<ProdutoResumido>(query,
                                                                 filtros.ListarValores());
-            return resultDb;
         }
         catch (Exception ex)
         {
@@ -309,9 +306,8 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
         try
         {
             string query = ProdutoTabelaDB.QuerySelectListagemPrecoTabPreco(filtros);
-            var resultDb = await Db.QueryAsync<ProdutoResumido>(query,
+            return await Db.QueryAsync<ProdutoResumido>(query,
                                                                 filtros.ListarValores());
-            return resultDb;
         }
         catch (Exception ex)
         {
@@ -534,8 +530,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var linq = Db.Table<Categoria>();
-            return await linq.Where(x => x.Codigo == codigo).FirstOrDefaultAsync();
+            return await Db.Table<Categoria>().Where(x => x.Codigo == codigo).FirstOrDefaultAsync();
         }
         catch (Exception ex)
         {
@@ -555,9 +550,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var linq = Db.Table<Categoria>();
-
-            return await linq.ToListAsync();
+            return await Db.Table<Categoria>().ToListAsync();
         }
         catch (Exception ex)
         {
@@ -620,8 +613,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var linq = Db.Table<Marca>();
-            return await linq.Where(x => x.Codigo == codigo).FirstOrDefaultAsync();
+            return await Db.Table<Marca>().Where(x => x.Codigo == codigo).FirstOrDefaultAsync();
         }
         catch (Exception ex)
         {
@@ -641,8 +633,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var linq = Db.Table<Marca>();
-            return await linq.ToListAsync();
+            return await Db.Table<Marca>().ToListAsync();
         }
         catch (Exception ex)
         {
@@ -708,12 +699,10 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
         {
             if (codigoProduto == null)
             {
-                var todos = Db.Table<TabelaPrecoProduto>();
-                return await todos.ToListAsync();
+                return await Db.Table<TabelaPrecoProduto>().ToListAsync();
             }
 
-            var linq = Db.Table<TabelaPrecoProduto>();
-            return await linq.Where(x => x.CodProduto == codigoProduto).ToListAsync();
+            return await Db.Table<TabelaPrecoProduto>().Where(x => x.CodProduto == codigoProduto).ToListAsync();
         }
         catch (Exception ex)
         {
@@ -733,8 +722,7 @@ public class ProdutoPersistencia : PersistenciaBase<Produto>, IProdutoPersistenc
 
         try
         {
-            var linq = Db.Table<TabelaPrecoProduto>();
-            return await linq.Where(x => x.CodProduto == codigoProduto && x.TabelaPreco == codigoTabela).ToListAsync();
+            return await Db.Table<TabelaPrecoProduto>().Where(x => x.CodProduto == codigoProduto && x.TabelaPreco == codigoTabela).ToListAsync();
         }
         catch (Exception ex)
         {

@@ -715,7 +715,7 @@ namespace DalriFen.Servicos
             try
             {
 
-                var resultado = await persistencia.ListarTabelasPrecosProdutoAsync((string)null);
+                var resultado = await persistencia.ListarTabelasPrecosProdutoAsync(null);
                 AdicionaNotificacoes(persistencia.Notificacoes);
 
                 if (resultado == null)

@@ -288,7 +288,7 @@ public partial class ProdutosListaViewModel : VMBradatroBase
         try
         {
             // Realiza a cópia do product selecionado na listagem.
-            var selecionado = (ProdutoResumido)Util.DuplicaObjeto(ProdutoSelecionado);
+            var selecionado = Util.DuplicaObjeto(ProdutoSelecionado);
 
             // Envia a tabela de preco caso seja pedido
             selecionado.TabelaPreco = TabelaPreco;

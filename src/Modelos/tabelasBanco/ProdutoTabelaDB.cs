@@ -140,7 +140,6 @@ public class ProdutoTabelaDB : TabelaDBBase
         string tabelaImagens = ImagemTabelaDB.TabelaNome();
         string tabelaCategorias = CategoriaTabelaDB.TabelaNome();
         string tabelaMarcas = MarcaTabelaDB.TabelaNome();
-        string tabelaComplementar = TabelaPrecoProdutoTabelaDB.TabelaNome();
 
         return new List<string>
         {
@@ -238,7 +237,6 @@ public class ProdutoTabelaDB : TabelaDBBase
             ? new ParametrosPesquisaProduto(false)
             : filtros;
 
-        string tabelaComplementar = TabelaPrecoProdutoTabelaDB.TabelaNome();
         string tabelaImagens = ImagemTabelaDB.TabelaNome();
         string tabelaCategorias = CategoriaTabelaDB.TabelaNome();
         string tabelaMarcas = MarcaTabelaDB.TabelaNome();
@@ -267,7 +265,6 @@ public class ProdutoTabelaDB : TabelaDBBase
             ? new ParametrosPesquisaProduto(false)
             : filtros;
 
-        string tabelaComplementar = TabelaPrecoProdutoTabelaDB.TabelaNome();
         string tabelaImagens = ImagemTabelaDB.TabelaNome();
         string tabelaCategorias = CategoriaTabelaDB.TabelaNome();
         string tabelaMarcas = MarcaTabelaDB.TabelaNome();

@@ -48,8 +48,6 @@ namespace DalriFen.Servicos.Arquivos
             string IDERRO = "SalvarEVisualizarAsync";
             try
             {
-                var caminho = string.Empty;
-
                 Java.IO.File? root = new Java.IO.File($"{RetornaPastaArmazenamentoArquivos()}/{SubDiretorioArquivos}/{subDir}");
                 root.Mkdirs();
                 Java.IO.File? file = new Java.IO.File(root, filename);
@@ -106,8 +104,6 @@ namespace DalriFen.Servicos.Arquivos
 
             try
             {
-                var caminho = string.Empty;
-
                 Java.IO.File? root = new Java.IO.File($"{RetornaPastaArmazenamentoArquivos()}/{SubDiretorioArquivos}/{subDir}");
                 root.Mkdirs();
                 Java.IO.File? file = new Java.IO.File(root, filename);

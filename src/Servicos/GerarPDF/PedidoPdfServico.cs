@@ -100,7 +100,6 @@ namespace DalriFen.Servicos.GerarPDF
         {
             string titulo = $"PEDIDO Nº {Pedido.Id}";
             float tamanhoTextoTitulo = InsereQuadroComTexto(titulo, CorCliente, null, FonteNormalNegrito, FormatacaoCentralizado, paginaLargura, 15, 10, 0, 0);
-            float tamanhoCanvas = FonteNormal.MeasureString($"EMISSÃO: {Pedido.Data}").Width;
             InsereTexto($"EMISSÃO: {Pedido.Data}", null, null, FormatacaoADireita, paginaLargura, 7);
             y = tamanhoTextoTitulo;
             return tamanhoTextoTitulo;
@@ -112,11 +111,9 @@ namespace DalriFen.Servicos.GerarPDF
             float tamanhoCanvas = 70;                                                   //tamanho definido do canvas onde esta os dados de emitente/destinatario
             float largura;
             float posX;
-            float posY;
 
             largura = paginaLargura * 0.4f - margem;
             posX = paginaLargura;
-            posY = margem;
 
 
             float yAux = y;
@@ -150,9 +147,7 @@ namespace DalriFen.Servicos.GerarPDF
             float yAux = y;
 
             float posX = margem * 2;
-            float posY;
 
-            float tamanhoFonte = FonteReduzida.Height;
             float altura = FonteNormal.Height * 2 + margem;
 
 
@@ -181,10 +176,7 @@ namespace DalriFen.Servicos.GerarPDF
 
         private float DesenhaObservacao()
         {
-            float larguraTotal = paginaLargura - margem * 2;
             float posX;
-            float posY;
-            float posXDesconto;
 
             posX = margem * 2;
 
@@ -198,12 +190,6 @@ namespace DalriFen.Servicos.GerarPDF
 
         private float DesenhaItens()
         {
-            float larguraTotal = paginaLargura - margem * 2;
-            float posX;
-            float posY = y;
-            float tamanhoFonte = margem * 2;
-            float altura = FonteReduzidaNegrito.Height;
-
             PdfGrid pdfGridItens;
 
             InsereSecaoTitulo("ITENS");
@@ -255,7 +241,6 @@ namespace DalriFen.Servicos.GerarPDF
 
         private void InsereItensPedidoGrid(PdfGrid grid)
         {
-            float posY = y;
             if (Pedido?.Itens == null || Pedido.Itens.Count == 0)
             {
                 return;
@@ -497,8 +482,7 @@ namespace DalriFen.Servicos.GerarPDF
 
         private bool CorTomEscuro(int alpha, int r, int g, int b)
         {
-            Microsoft.Maui.Graphics.Color cor1 = Microsoft.Maui.Graphics.Color.FromRgba((byte)0xFF, (byte)0x5B, (byte)0x7E, (byte)0xD7);
-            return cor1.GetLuminosity() < 0.4f;
+            return Microsoft.Maui.Graphics.Color.FromRgba(0xFF, 0x5B, 0x7E, 0xD7).GetLuminosity() < 0.4f;
         }
 
         private bool CorTomEscuro(PdfColor cor)

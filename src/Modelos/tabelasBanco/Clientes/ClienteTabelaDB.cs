@@ -85,7 +85,7 @@ namespace DalriFen.Modelos.tabelasBanco
         {
             filtros = filtros ?? new ParametrosPesquisaCliente(false);
 
-            var query = $@"select 
+            return $@"select 
     {Campos()}
 from
     {TabelaNome()}
@@ -94,8 +94,6 @@ inner join
         on {EnderecoTabelaDB.TabelaNome()}.{nameof(EnderecoTabelaDB.ClienteCodigo)} = {TabelaNome()}.{nameof(Codigo)}
         and {EnderecoTabelaDB.TabelaNome()}.{nameof(EnderecoTabelaDB.Tipo)} = '{EnumTipoEnderecoContato.PRINCIPAL}'
 {filtros.GerarWhereOrdenacaPaginacao(true)}";
-
-            return query;
         }
 
         public static string QuerySelectListagem(ParametrosPesquisaCliente filtros = null)
