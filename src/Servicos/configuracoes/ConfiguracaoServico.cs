@@ -864,7 +864,7 @@ public class ConfiguracaoServico(IConfiguracaoPersistencia dbConfig, IConfigurac
 
         try
         {
-            var configApi = await persistenciaConfigAPI.LerPorCodigoAsync("PROFOXAPI");
+            var configApi = await persistenciaConfigAPI.LerPorCodigoAsync(App._CODIGOAPIPROFOX);
             if(persistenciaConfigAPI.TemErros)
             {
                 AdicionaNotificacoes(persistenciaConfigAPI.Notificacoes);
