@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using DalriFen.Modelos.Notificacao;
 using Utilitarios;
 
 namespace DalriFen.Paginas;
